@@ -1,0 +1,20 @@
+namespace Evlalix.Updater.Utils
+{
+    using System;
+    using System.ServiceModel;
+
+    public interface ILogger
+    {
+        void LogException(Exception exception);
+
+        Exception LogAndReturnException(Exception exception);
+
+        void LogError(string message);
+
+        void LogWarning(string message);
+
+        void LogInfo(string message);
+
+        void LogInfoFormat(string format, params object[] args);
+    }
+}

@@ -1,0 +1,80 @@
+using Dapper;
+using Newtonsoft.Json;
+using Pill.POS.Sync.Logics.Helpers;
+using Pill.POS.Sync.Logics.Managers;
+using Pill.POS.Sync.Logics.Managers.Models;
+using Pill.POS.Sync.Logics.Model.References;
+using Pill.POS.Sync.Logics.RestoreDatabaseServices.Abstracts;
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Linq;
+
+namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.References
+{
+    public class ProductRestoreService : BaseRestoreService<Product>, IRestoreService
+    {
+        public ProductRestoreService(string token) : base(token)
+        { }
+
+        public SyncResult Restore()
+        {
+            try
+            {
+                _syncResult.ServiceType = "ProductRestoreService";
+
+                return GetAndUpdateObjects();
+            }
+            catch (Exception e)
+            {
+                _syncResult.IsSuccess = false;
+                _syncResult.Message?.AppendLine("Hata : " + ExceptionHelper.GetErrorMessage(e));
+                SyncLogManager.Error("Hata : " + ExceptionHelper.GetErrorMessage(e));
+                return _syncResult;
+            }
+        }
+
+        public override SyncResult GetAndUpdateObjects()
+        {
+            bool response;
+            long maxValue = 0;
+            do
+            {
+                var tokenResponse = GetObjectsFromApi($"Products/GetSinceRowVersion?sinceRowVersionNumber={maxValue}");
+                if (!tokenResponse.IsSuccessStatusCode)
+                {
+                    _syncResult.IsSuccess = false;
+                    _syncResult.Message?.AppendLine($"HttpStatusCode : {tokenResponse.StatusCode} : Hata" + Environment.NewLine + tokenResponse.Content.ReadAsStringAsync().Result);
+                    throw new Exception($"HttpStatusCode : {tokenResponse.StatusCode} : Hata" + Environment.NewLine + tokenResponse.Content.ReadAsStringAsync().Result);
+                }
+                var products = JsonConvert.DeserializeObject<List<Product>>(tokenResponse.Content.ReadAsStringAsync().Result);
+                response = products.Count > 0;
+                if (!response)
+                {
+                    return _syncResult;
+                }
+                maxValue = products.Max(s => s.RowVersionValue);
+
+                if (products.Count > 0)
+                {
+                    UpdateObjects(products);
+                }
+            } while (response);
+
+            return _syncResult;
+        }
+
+        public override void UpdateObjects(List<Product> objects)
+        {
+            var sqlConnection = new SqlConnection(DatabaseConnectionManager.GetConnectionString());
+            sqlConnection.Execute(@"MERGE [Products] AS Target
+		USING (SELECT TOP 1 * FROM @instance ) AS Source ON Target.Id = Source.Id
+		WHEN MATCHED THEN UPDATE SET [Number] = Source.[Number],[_Description] = Source.[_Description],[ProductLongDescription] = Source.[ProductLongDescription],[ProductTypeId] = Source.[ProductTypeId],[BrandId] = Source.[BrandId],[ShoppingClassId] = Source.[ShoppingClassId],[Vat] = Source.[Vat],[SalesUnitId] = Source.[SalesUnitId],[MinamumSaleUnitId] = Source.[MinamumSaleUnitId],[PriceUnitId] = Source.[PriceUnitId],[SalesUnitQuantity] = Source.[SalesUnitQuantity],[MinamumSaleUnitQuantity] = Source.[MinamumSaleUnitQuantity],[PriceUnitQuantity] = Source.[PriceUnitQuantity],[ProductBarcode] = Source.[ProductBarcode],[IsSerialNoUsed] = Source.[IsSerialNoUsed],[IsActive] = Source.[IsActive],[RowVersionValue] = Source.[RowVersionValue]
+		WHEN NOT MATCHED THEN INSERT ([Id],[Number],[_Description],[ProductLongDescription],[ProductTypeId],[BrandId],[ShoppingClassId],[Vat],[SalesUnitId],[MinamumSaleUnitId],[PriceUnitId],[SalesUnitQuantity],[MinamumSaleUnitQuantity],[PriceUnitQuantity],[ProductBarcode],[IsSerialNoUsed],[IsActive],[RowVersionValue]) VALUES (Source.[Id],Source.[Number],Source.[_Description],Source.[ProductLongDescription],Source.[ProductTypeId],Source.[BrandId],Source.[ShoppingClassId],Source.[Vat],Source.[SalesUnitId],Source.[MinamumSaleUnitId],Source.[PriceUnitId],Source.[SalesUnitQuantity],Source.[MinamumSaleUnitQuantity],Source.[PriceUnitQuantity],Source.[ProductBarcode],Source.[IsSerialNoUsed],Source.[IsActive],Source.[RowVersionValue]);", objects);
+
+            SyncLogManager.Info($"Product değerleri güncellendi..{objects.Count}");
+            _syncResult.Message?.AppendLine($"Product değerleri güncellendi..{objects.Count}");
+            sqlConnection.Close();
+        }
+    }
+}
