@@ -17,6 +17,7 @@ namespace Pill.POS.Sync.DataBaseUpdates
             jobs.Add(new PosUserName30Update());
             jobs.Add(new PinToSecretUpdate());
             jobs.Add(new ReferentPriceTableUpdate());
+            jobs.Add(new TasnifPackageCode());
 
             foreach (var updateJob in jobs)
             {

@@ -1,4 +1,3 @@
-using Pill.POS.Sync.Logics.Jobs.Memberships;
 using Pill.POS.Sync.Logics.Managers;
 using Pill.POS.Sync.Logics.Managers.Models;
 
@@ -6,10 +5,8 @@ using Pill.POS.Sync.Logics.Jobs.Organizations;
 using Pill.POS.Sync.Logics.Jobs.POS;
 using Pill.POS.Sync.Logics.Jobs.Actions;
 using Pill.POS.Sync.Logics.Jobs.References;
-using Pill.POS.Sync.Logics.Jobs.Jobs.References;
 using Pill.POS.Sync.Logics.Jobs.Finances;
 using Pill.POS.Sync.Logics.Jobs.Documents;
-using Pill.POS.Sync.Logics.Jobs.Others;
 
 namespace Pill.POS.Sync.Logics.Jobs
 {

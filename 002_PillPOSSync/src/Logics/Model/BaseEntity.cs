@@ -13,6 +13,8 @@ namespace Pill.POS.Sync.Logics.Model
         /// Stored as a long, so it defaults to zero on a new record until a value is assigned.
         /// </summary>
         public long RowVersionValue { get; set; }
+        public int DocumentClassType { get; set; }
+        public bool Deleted { get; set; }
 
     }
 }

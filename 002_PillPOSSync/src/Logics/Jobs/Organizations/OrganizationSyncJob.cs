@@ -1,7 +1,6 @@
 using Dapper;
 using Pill.POS.Sync.Logics.Managers;
 using Pill.POS.Sync.Logics.Managers.Models;
-using Pill.POS.Sync.Logics.Model.Others;
 using Pill.POS.Sync.Logics.Services;
 using Pill.POS.Sync.Logics.Services.Organization;
 using System;

@@ -1,7 +1,5 @@
 using Pill.POS.Sync.Logics.Managers;
 using Pill.POS.Sync.Logics.Managers.Models;
-using Pill.POS.Sync.Logics.Model.Jobs.Memberships;
-using Pill.POS.Sync.Logics.Services.Memberships;
 using Pill.POS.Sync.Logics.Services.POS;
 using System.Collections.Generic;
 using System.Net.Http;

@@ -1,7 +1,6 @@
 using Pill.POS.Sync.Logics.Helpers;
 using Pill.POS.Sync.Logics.Managers;
 using Pill.POS.Sync.Logics.Managers.Models;
-using Pill.POS.Sync.Logics.Model.Others;
 using Pill.POS.Sync.Logics.Services;
 using Pill.POS.Sync.Logics.Services.References;
 using System.Collections.Generic;

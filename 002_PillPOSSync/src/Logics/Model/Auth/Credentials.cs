@@ -11,6 +11,8 @@ namespace Pill.POS.Sync.Logics.Model.Auth
         [StringLength(30, MinimumLength = 1), Required]
         public string SapCode { get; set; }
 
+        public string Username { get; set; }
+
         [StringLength(10, MinimumLength = 1), Required]
         public string Password { get; set; }
         

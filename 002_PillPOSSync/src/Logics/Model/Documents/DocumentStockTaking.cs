@@ -1,4 +1,3 @@
-using Pill.POS.Sync.Config;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

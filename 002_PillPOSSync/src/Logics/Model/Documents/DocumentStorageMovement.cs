@@ -38,7 +38,7 @@ namespace Pill.POS.Sync.Logics.Model.Documents
         {
             // Stamps the document kind on the base entity, so every instance built through this
             // constructor carries the storage-movement type without the caller setting it.
-            DocumentClassType = (int)DocumentClassType.StorageMovement;
+            DocumentClassType = (int)Logics.Enums.DocumentClassType.StorageMovement;
         }
     }
     public class DocumentStorageMovementLineItem : AuditEntity

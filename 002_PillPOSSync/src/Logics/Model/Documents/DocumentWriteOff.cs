@@ -41,7 +41,7 @@ namespace Pill.POS.Sync.Logics.Model.Documents
 
         public DocumentWriteOff()
         {
-            DocumentClassType = (int)DocumentClassType.SanitaryNorm;
+            DocumentClassType = (int)Logics.Enums.DocumentClassType.SanitaryNorm;
         }
     }
 }

@@ -50,5 +50,15 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Abstracts
         public virtual void UpdateObjects(List<TModel> objects)
         {
         }
+        /// <summary>
+        /// SQL kept as an embedded resource: Queries/{service class name}.{key}.sql.
+        /// </summary>
+        protected static string GetQueryFromResource<T>(string key)
+        {
+            using (var reader = new System.IO.StreamReader(typeof(T).Assembly.GetManifestResourceStream($"Queries.{typeof(T).Name}.{key}.sql")))
+            {
+                return reader.ReadToEnd();
+            }
+        }
     }
 }

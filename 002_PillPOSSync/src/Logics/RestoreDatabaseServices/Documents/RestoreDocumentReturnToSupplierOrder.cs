@@ -4,7 +4,6 @@ using Pill.POS.Sync.Logics.Enums;
 using Pill.POS.Sync.Logics.Helpers;
 using Pill.POS.Sync.Logics.Managers;
 using Pill.POS.Sync.Logics.RestoreDatabaseServices.Abstracts;
-using Pill.POS.Sync.Logics.Services.RestoreServices.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -4,7 +4,6 @@ using Pill.POS.Sync.Logics.Helpers;
 using Pill.POS.Sync.Logics.Managers;
 using Pill.POS.Sync.Logics.Managers.Models;
 using Pill.POS.Sync.Logics.Model.Documents;
-using Pill.POS.Sync.Logics.Model.Sync;
 using Pill.POS.Sync.Logics.Services.Abstracts;
 using System;
 using System.Data;

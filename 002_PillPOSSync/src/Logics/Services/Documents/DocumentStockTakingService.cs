@@ -12,7 +12,6 @@ using Pill.POS.Sync.Logics.Helpers;
 using Pill.POS.Sync.Logics.Managers;
 using Pill.POS.Sync.Logics.Managers.Models;
 using Pill.POS.Sync.Logics.Model.Documents;
-using Pill.POS.Sync.Logics.Model.Interfaces;
 using Pill.POS.Sync.Logics.Services.Abstracts;
 
 namespace Pill.POS.Sync.Logics.Services.Documents

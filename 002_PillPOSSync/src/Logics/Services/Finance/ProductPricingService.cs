@@ -1,6 +1,5 @@
 using Dapper;
 using Newtonsoft.Json;
-using Pill.POS.Sync.Logics.Dto;
 using Pill.POS.Sync.Logics.Helpers;
 using Pill.POS.Sync.Logics.Managers;
 using Pill.POS.Sync.Logics.Model.Finance;

@@ -9,7 +9,6 @@ using Pill.POS.Sync.Logics.Managers;
 using Pill.POS.Sync.Logics.Managers.Models;
 using Pill.POS.Sync.Logics.Model.Organization;
 using Pill.POS.Sync.Logics.Services.Abstracts;
-using Pill.POS.Sync.Logics.Services.Utility;
 
 namespace Pill.POS.Sync.Logics.Services.Organization
 {

@@ -7,9 +7,7 @@ using Pill.POS.Sync.Logics.Helpers;
 using Pill.POS.Sync.Logics.Managers;
 using Pill.POS.Sync.Logics.Managers.Models;
 using Pill.POS.Sync.Logics.Model.Organization;
-using Pill.POS.Sync.Logics.Models;
 using Pill.POS.Sync.Logics.Services.Abstracts;
-using Pill.POS.Sync.Logics.Services.POS.SharedKernel;
 
 namespace Pill.POS.Sync.Logics.Services.Organization
 {

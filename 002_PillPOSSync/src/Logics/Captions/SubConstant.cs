@@ -1,0 +1,7 @@
+namespace Pill.POS.Sync.Logics.Captions
+{
+    public static class SubConstant
+    {
+        public const string AssortmentExclusion = "AssortmentExclusion";
+    }
+}

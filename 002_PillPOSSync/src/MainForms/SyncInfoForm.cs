@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace Pill.POS.Sync.MainForms
+{
+    public class SyncInfoForm : Form
+    {
+    }
+}
