@@ -24,7 +24,7 @@ namespace Pill.POS.Sync
             LastCheckDate = LastCheckDateTime();
 
             client = new HttpClient();
-            client.BaseAddress = new Uri("http://203.0.113.11:8088/");
+            client.BaseAddress = new Uri(System.Configuration.ConfigurationManager.AppSettings["MxikAddress"] ?? "http://203.0.113.11:8088/");
             client.DefaultRequestHeaders.Accept.Clear();
             client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
         }

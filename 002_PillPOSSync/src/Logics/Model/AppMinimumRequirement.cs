@@ -15,5 +15,10 @@ namespace Pill.POS.Sync.Logics.Model
         [StringLength(20)]
         public string AppVersion { get; set; }
         public long RowVersionValue { get; set; }
+        public long ClientVersionValue { get; set; }
+        public long ClientPreBetaVersionValue { get; set; }
+        public long ClientBetaVersionValue { get; set; }
+        public bool IsOnUpdateMode { get; set; }
+        public bool IsOnlyAfterWorkingHours { get; set; }
     }
 }
