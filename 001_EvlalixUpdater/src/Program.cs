@@ -32,14 +32,18 @@ namespace Evlalix.Updater
                 }
 
                 UpdateClient.ChangeFilesWithUpdateExtensions();
+                return 0;
+            }
+            catch (Exception)
+            {
+                // Update has written it to Evlalix.Updater.log; the program starts again unchanged.
+                return 1;
             }
             finally
             {
                 // Under Mono, Process.Start runs a managed exe with mono.
                 Process.Start(executorPath);
             }
-
-            return 0;
         }
 
         /// <summary>

@@ -230,7 +230,10 @@ namespace Evlalix.Updater.Client
                     {
                         File.Delete(OldPath);
                     }
-                    File.Replace(Item, NewPath, OldPath);
+                    if (File.Exists(NewPath))
+                        File.Replace(Item, NewPath, OldPath);
+                    else
+                        File.Move(Item, NewPath); // a new file: File.Replace needs an existing one
                 }
                 catch (Exception ex)
                 {

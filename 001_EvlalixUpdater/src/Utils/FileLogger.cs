@@ -26,7 +26,16 @@ namespace Evlalix.Updater.Utils
 
         public void LogInfo(string message) => Write("INFO", message);
 
-        public void LogInfoFormat(string format, params object[] args) => LogInfo(string.Format(format, args));
+        public void LogInfoFormat(string format, params object[] args)
+        {
+            try
+            {
+                LogInfo(string.Format(format, args));
+            }
+            catch
+            {
+            }
+        }
 
         private void Write(string level, string message)
         {

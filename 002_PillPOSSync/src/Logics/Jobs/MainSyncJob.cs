@@ -211,7 +211,7 @@ namespace Pill.POS.Sync.Logics.Jobs
         {
             try
             {
-                var updateClient = new UpdateClient("https://updates.example/sync");
+                var updateClient = new UpdateClient(System.Configuration.ConfigurationManager.AppSettings["UpdateServerAddress"] ?? "https://updates.example/sync");
                 if (updateClient.UpdateAvailable())
                 {
                     Application.Exit();
