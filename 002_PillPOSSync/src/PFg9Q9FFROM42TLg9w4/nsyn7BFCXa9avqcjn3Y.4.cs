@@ -144,16 +144,16 @@ namespace PFg9Q9FFROM42TLg9w4
                 {
                     if (node.SoXV3cD60j(j5wkyNJoEQPLa8Rspw.HRi1oSK7k1NQfXUmwB.jaF3pdf1Vb(495338)) != null)
                     {
-                        UqKQSBoqLi = (joaXm8fI2kiUwysy7X.pD4vHyq3xEqpRfMVf2)Enum.Parse(typeof(joaXm8fI2kiUwysy7X.pD4vHyq3xEqpRfMVf2), node.SoXV3cD60j(j5wkyNJoEQPLa8Rspw.HRi1oSK7k1NQfXUmwB.jaF3pdf1Vb(495338)));
+                        UqKQSBoqLi = (joaXm8fI2kiUwysy7X.TrialLimitKind)Enum.Parse(typeof(joaXm8fI2kiUwysy7X.TrialLimitKind), node.SoXV3cD60j(j5wkyNJoEQPLa8Rspw.HRi1oSK7k1NQfXUmwB.jaF3pdf1Vb(495338)));
                     }
                     else
                     {
-                        UqKQSBoqLi = joaXm8fI2kiUwysy7X.pD4vHyq3xEqpRfMVf2.Trial_Days;
+                        UqKQSBoqLi = joaXm8fI2kiUwysy7X.TrialLimitKind.Trial_Days;
                     }
                 }
                 catch
                 {
-                    UqKQSBoqLi = joaXm8fI2kiUwysy7X.pD4vHyq3xEqpRfMVf2.Trial_Days;
+                    UqKQSBoqLi = joaXm8fI2kiUwysy7X.TrialLimitKind.Trial_Days;
                 }
 
                 try

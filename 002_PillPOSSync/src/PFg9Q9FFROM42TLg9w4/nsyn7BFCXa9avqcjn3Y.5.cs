@@ -69,6 +69,16 @@ namespace PFg9Q9FFROM42TLg9w4
             return umKyValue;
         }
 
+        /// <summary>
+        /// The other MAC, processor and volume readers the joiners name read the same components as the readers the
+        /// hardware id uses.
+        /// </summary>
+        private static string dsyyAw5OXK() => FtVyCyrxjh();
+
+        private static string DddysaIqrl() => umKyz5WwPh();
+
+        private static string hoMyXr8O9Y() => sVQy867xLn();
+
         internal static class sMqNTJFekVUKCFZCLYI
         {
             /// <summary>

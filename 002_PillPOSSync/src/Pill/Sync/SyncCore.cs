@@ -568,7 +568,7 @@ namespace Pill.Sync
                     {
                         if (section.GetSetting("CSYNC:commandTimeoutSeconds") != null)
                         {
-                            commandTimeoutSeconds = (Licensing.LockMode)System.Enum.Parse(typeof(Licensing.LockMode), section.GetSetting("CSYNC:commandTimeoutSeconds"));
+                            commandTimeoutSeconds = (joaXm8fI2kiUwysy7X.TrialLimitKind)System.Enum.Parse(typeof(joaXm8fI2kiUwysy7X.TrialLimitKind), section.GetSetting("CSYNC:commandTimeoutSeconds"));
                         }
                     }
                     catch
@@ -669,8 +669,8 @@ namespace Pill.Sync
                         looseIncomingRdbmsFailure = false;
                     }
                     // SecurePilotModeLock
-                    if (section.GetSetting("CSYNC:SecurePilotModeLock") == "CHECKSUM_VERIFICATION") securePilotModeLock = Licensing.LockMode.Trial_Days;
-                    else securePilotModeLock = Licensing.LockMode.Runtime_Minutes;
+                    if (section.GetSetting("CSYNC:SecurePilotModeLock") == "CHECKSUM_VERIFICATION") securePilotModeLock = joaXm8fI2kiUwysy7X.TrialLimitKind.Trial_Days;
+                    else securePilotModeLock = joaXm8fI2kiUwysy7X.TrialLimitKind.Runtime_Minutes;
                     // outgoingFetchAmount
                     outgoingFetchAmount = Convert.ToInt32(section.GetSetting("CSYNC:outgoingFetchAmount"));
                     // EncryptionKey
