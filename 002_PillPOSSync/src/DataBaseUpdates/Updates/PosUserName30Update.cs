@@ -27,7 +27,7 @@ namespace Pill.POS.Sync.DataBaseUpdates.Updates
                     // null that maps to false. The table_catalog filter limits the lookup to the
                     // connected database.
                     return connection.QueryFirstOrDefault<bool?>("select (CASE WHEN COLUMN_NAME = 'UserName' AND CHARACTER_MAXIMUM_LENGTH = 30 THEN 1 ELSE 0 END) from INFORMATION_SCHEMA.columns " +
-                                                                 "where table_name = 'PosUsers' and column_name = 'UserName' and table_catalog = @database", new { database = connection.Database }).GetValueOrDefault(false);
+                                                                 "where table_name = 'PosUsers' and column_name = 'UserName' and table_catalog = @database", new { database = connection.Database }) == false;
                 }
             }
             catch
