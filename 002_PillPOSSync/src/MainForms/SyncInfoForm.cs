@@ -17,7 +17,7 @@ namespace Pill.POS.Sync.MainForms
     public class SyncInfoForm : Form
     {
         private readonly MxikSycerViewModel mxik = new MxikSycerViewModel();
-        private TextBox sapCodeTextBox, userNameTextBox, passwordTextBox;
+        internal TextBox sapCodeTextBox, userNameTextBox, passwordTextBox;
         private Button registerButton, mxikButton;
         private CheckBox restoreModeCheckBox;
         private Label mxikLabel;
