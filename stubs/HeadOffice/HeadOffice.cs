@@ -170,7 +170,9 @@ public class HeadOffice
     private bool Authorized(HttpListenerRequest request)
     {
         var header = request.Headers["Authorization"]?.Split(' ', 2);
-        return header?.Length == 2 && header[0].Equals("Bearer", StringComparison.OrdinalIgnoreCase) && tokens.Contains(header[1].Trim());
+        // The shift, shift OFD and stock-taking posts send the same token under the scheme "Token".
+        return header?.Length == 2 && (header[0].Equals("Bearer", StringComparison.OrdinalIgnoreCase) || header[0].Equals("Token", StringComparison.OrdinalIgnoreCase))
+            && tokens.Contains(header[1].Trim());
     }
 
     private static JsonObject ReadCredentials(string body)

@@ -12,5 +12,8 @@ namespace Pill.POS.Sync.Logics.Model
         public System.DateTime DateBegin { get; set; }
         public System.DateTime DateEnd { get; set; }
         public System.Guid ProductGuid { get; set; }
+        public string ItemSapCode { get; set; }
+        public string RelatedShopSapCode { get; set; }
+        public System.DateTime? SetOperationDateTime { get; set; }
     }
 }

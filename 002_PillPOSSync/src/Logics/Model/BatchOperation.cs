@@ -7,6 +7,7 @@ namespace Pill.POS.Sync.Logics.Model
     /// </summary>
     public class BatchOperation
     {
+        public int Id { get; set; }
         public System.Guid BatchOperationGuid { get; set; }
         public Nullable<decimal> QuantityIn { get; set; }
         public Nullable<decimal> QuantityOut { get; set; }

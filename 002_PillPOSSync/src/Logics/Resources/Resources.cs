@@ -28,17 +28,17 @@ namespace Pill.POS.Sync.Logics.Resources
     /// </summary>
     public static class DatabaseProcedures
     {
-        public const string SP_DOCUMENT_INBOUND_DELIVERY_ORDER_GET = "";
-        public const string SP_CONTROL_SOURCETAXPAYER_SYNCCODE = "";
-        public const string SP_DOCUMENT_INBOUND_DELIVERY_ORDER = "";
-        public const string SP_DOCUMENT_INBOUND_DELIVERY_ORDER_UPDATE = "";
-        public const string SP_DOCUMENT_INBOUND_DELIVERY_ORDER_POST_DONE = "";
-        public const string SP_DOCUMENT_INBOUND_DELIVERY_ORDER_POST_NOT_COMPLETED_UPDATE = "";
-        public const string SP_DOCUMENT_INBOUND_DELIVERY_ORDER_LINEITEM = "";
-        public const string SP_CONTROL_GIBORTAONAY_PENDING = "";
-        public const string SP_CONTROL_GIBORTAONAY_DONE = "";
-        public const string SP_CONTROL_DOCUMENT_INBOUND_DELIVERY_ORDER = "";
-        public const string SP_CONTROL_DOCUMENT_INBOUND_DELIVERY_ORDER_LINEITEM = "";
+        public const string SP_DOCUMENT_INBOUND_DELIVERY_ORDER_GET = "dbo.SP_DOCUMENT_INBOUND_DELIVERY_ORDER_GET";
+        public const string SP_CONTROL_SOURCETAXPAYER_SYNCCODE = "dbo.SP_CONTROL_SOURCETAXPAYER_SYNCCODE";
+        public const string SP_DOCUMENT_INBOUND_DELIVERY_ORDER = "EXEC dbo.SP_DOCUMENT_INBOUND_DELIVERY_ORDER @DocumentInboundDeliveryOrderGuid, @DocumentNumber, @DocumentDate, @ConsignorSapCode, @ConsigneeSapCode, @PosStoreGuid, @ContractNumber, @ContractDate, @DeliveryType, @ExtOrderNum, @SignedDate, @IsSigned, @ItemsCount, @TotalSales, @IsForReturn, @Note, @RowVersionValue, @CreatedOn, @ModifiedOn, @CreatedBy, @ModifiedBy, @GcRecord";
+        public const string SP_DOCUMENT_INBOUND_DELIVERY_ORDER_UPDATE = "EXEC dbo.SP_DOCUMENT_INBOUND_DELIVERY_ORDER_UPDATE @DocumentInboundDeliveryOrderGuid, @ItemsCount";
+        public const string SP_DOCUMENT_INBOUND_DELIVERY_ORDER_POST_DONE = "EXEC dbo.SP_DOCUMENT_INBOUND_DELIVERY_ORDER_POST_DONE @DocumentInboundDeliveryOrderGuid";
+        public const string SP_DOCUMENT_INBOUND_DELIVERY_ORDER_POST_NOT_COMPLETED_UPDATE = "EXEC dbo.SP_DOCUMENT_INBOUND_DELIVERY_ORDER_POST_NOT_COMPLETED_UPDATE @DocumentInboundDeliveryOrderGuid";
+        public const string SP_DOCUMENT_INBOUND_DELIVERY_ORDER_LINEITEM = "dbo.SP_DOCUMENT_INBOUND_DELIVERY_ORDER_LINEITEM";
+        public const string SP_CONTROL_GIBORTAONAY_PENDING = "dbo.SP_CONTROL_GIBORTAONAY_PENDING";
+        public const string SP_CONTROL_GIBORTAONAY_DONE = "dbo.SP_CONTROL_GIBORTAONAY_DONE";
+        public const string SP_CONTROL_DOCUMENT_INBOUND_DELIVERY_ORDER = "dbo.SP_CONTROL_DOCUMENT_INBOUND_DELIVERY_ORDER";
+        public const string SP_CONTROL_DOCUMENT_INBOUND_DELIVERY_ORDER_LINEITEM = "dbo.SP_CONTROL_DOCUMENT_INBOUND_DELIVERY_ORDER_LINEITEM";
     }
 
     public static class SyncPaths

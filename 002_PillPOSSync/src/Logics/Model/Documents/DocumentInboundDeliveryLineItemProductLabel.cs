@@ -15,6 +15,9 @@ namespace Pill.POS.Sync.Logics.Model.Documents
         public Guid DocumentInboundDeliveryLineItemProductLabelGuid { get; set; }
         public Guid DocumentInboundDeliveryLineItemGuid { get; set; }
         public string ProductLabel { get; set; }
+        public string SerialNumber { get; set; }
+        public int? ActCheckedState { get; set; }
+        public string ProductCode { get; set; }
         /// <summary>
         /// Nullable, so a label can exist with no check line linked.
         /// </summary>

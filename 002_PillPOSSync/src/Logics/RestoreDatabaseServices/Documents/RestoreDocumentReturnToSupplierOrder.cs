@@ -92,8 +92,7 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Documents
             using (var connection = new SqlConnection(DatabaseConnectionManager.GetConnectionString()))
             {
                 return connection.QueryFirstOrDefault<int>(
-                    "select top(1) GcRecord from DocumentReturnToSupplierOrder order by GcRecord desc",
-                    commandType: CommandType.StoredProcedure);
+                    "select top(1) GcRecord from DocumentReturnToSupplierOrder order by GcRecord desc");
             }
         }
 

@@ -87,7 +87,7 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Documents
         public override long GetMaxValue()
         {
             using (var connection = new SqlConnection(DatabaseConnectionManager.GetConnectionString()))
-                return connection.QueryFirstOrDefault<int>("SELECT MAX(Id) FROM DocumentShift");
+                return connection.QueryFirstOrDefault<int?>("SELECT MAX(Id) FROM DocumentShift") ?? 0;
         }
 
         /// <summary>

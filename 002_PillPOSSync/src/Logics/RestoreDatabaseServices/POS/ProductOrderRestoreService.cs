@@ -40,7 +40,7 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.POS
             {
                 _syncResult.ServiceType = "84FCF42D-6D65-4F34-A4D1-78BBFE2BC16F";
 
-                return GetAndUpdateObjects();
+                return GetAndInsertObjects();
             }
             catch (Exception e)
             {

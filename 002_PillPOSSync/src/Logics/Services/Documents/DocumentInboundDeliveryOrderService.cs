@@ -91,7 +91,7 @@ namespace Pill.POS.Sync.Logics.Services.Documents
                 }
 
 
-            } while (control);
+            } while (control && syncResult.IsSuccess);
 
             return syncResult;
         }

@@ -5,18 +5,20 @@ namespace Pill.POS.Sync.Logics.Services.Documents
     /// </summary>
     public static class QueryResource
     {
-        public const string QueryProejectDocumentInboundDeliveryMaxRowVersion = "";
-        public const string QueryProjectDocumentInboundDeliveryByDocumentPosted = "";
-        public const string QueryProjectDocumentInboundDeliveryLineItemsByDocumentGuid = "";
-        public const string QueryProjectDocumentInboundDeliveryUpdateDocumentPosted = "";
-        public const string QueryProjectGetBusinessPartnerInitialization = "";
-        public const string QueryProjectGetDocumentInboundDeliveryByDocumentGuidAndRowVersion = "";
-        public const string QueryProejectUpdateDocumentInboundDeliverySetRowVersionValueById = "";
-        public const string QueryProjectGetDefaultMarkupPersent = "";
-        public const string QueryProjectUpsertDocumentInboundDelivery = "";
-        public const string QueryProjectCheckProductHasMargin = "";
-        public const string QueryProjectUpsertDocumentInboundDeliveryLineItem = "";
-        public const string QueryProejectUpdateDocumentIfSuccess = "";
+        public const string QueryProejectDocumentInboundDeliveryMaxRowVersion = "dbo.spDocumentInboundDeliveryMaxRowVersion";
+        public const string QueryProjectDocumentInboundDeliveryByDocumentPosted = "SELECT TOP 1 * FROM DocumentInboundDelivery WHERE IsSigned = 1 AND DocumentPosted = 0 ORDER BY RowVersionValue";
+        public const string QueryProjectDocumentInboundDeliveryLineItemsByDocumentGuid = "SELECT * FROM DocumentInboundDeliveryLineItem WHERE DocumentInboundDeliveryGuid = @DocumentGuid ORDER BY OrderNumber";
+        public const string QueryProjectDocumentInboundDeliveryUpdateDocumentPosted = "UPDATE DocumentInboundDelivery SET DocumentPosted = 1 WHERE DocumentInboundDeliveryGuid = @DocumentInboundDeliveryGuid";
+        public const string QueryProjectGetBusinessPartnerInitialization = "SELECT TOP 1 * FROM [Organization].[BusinessPartner] WHERE IsCurrent = 1";
+        public const string QueryProjectGetDocumentInboundDeliveryByDocumentGuidAndRowVersion = "SELECT * FROM DocumentInboundDelivery WHERE DocumentInboundDeliveryGuid = @DocumentGuid";
+        public const string QueryProejectUpdateDocumentInboundDeliverySetRowVersionValueById = "UPDATE DocumentInboundDelivery SET RowVersionValue = @Id WHERE DocumentInboundDeliveryGuid = @DocumentGuid";
+        public const string QueryProjectGetDefaultMarkupPersent = "SELECT TOP 1 ISNULL(DefaultCharge, 0) FROM [Organization].[BusinessPartner] WHERE IsCurrent = 1";
+        public const string QueryProjectUpsertDocumentInboundDelivery = "DELETE FROM DocumentInboundDelivery WHERE DocumentInboundDeliveryGuid = @DocumentInboundDeliveryGuid; "
+            + "INSERT INTO DocumentInboundDelivery (DocumentInboundDeliveryGuid, DocumentInnerNumber, DocumentNumber, DocumentInboundDeliveryOrderNumber, DocumentDate, ConsignorSapCode, ConsigneeSapCode, PosStoreGuid, ReceiptType, ContractNumber, ContractDate, SignedDate, IsSigned, ItemsCount, TotalSales, Note, RowVersionValue, CreatedOn, ModifiedOn, CreatedBy, ModifiedBy, GcRecord) "
+            + "VALUES (@DocumentInboundDeliveryGuid, @DocumentInnerNumber, @DocumentNumber, @DocumentInboundDeliveryOrderNumber, @DocumentDate, @ConsignorSapCode, @ConsigneeSapCode, @PosStoreGuid, @ReceiptType, @ContractNumber, @ContractDate, @SignedDate, @IsSigned, @ItemsCount, @TotalSales, @Note, @RowVersionValue, @CreatedOn, @ModifiedOn, @CreatedBy, @ModifiedBy, @GcRecord)";
+        public const string QueryProjectCheckProductHasMargin = "SELECT TOP 1 CAST(1 AS bit) FROM erp.ProductPriceSales WHERE ProductGuid = @ProductGuid AND ProfitMargin > 0";
+        public const string QueryProjectUpsertDocumentInboundDeliveryLineItem = "dbo.PDT_InboundDeliveryLineItem_SP";
+        public const string QueryProejectUpdateDocumentIfSuccess = "UPDATE DocumentInboundDelivery SET SyncSuccess = 1 WHERE DocumentInboundDeliveryGuid = @DocumentInboundDeliveryGuid";
     }
 
     public static class ErrorResource
@@ -69,10 +71,11 @@ namespace Pill.POS.Sync.Logics.Services.Documents
     /// </summary>
     public static class WriteOffDocumentSqlQueries
     {
-        public const string DocumentGetNewestItemToSendSqlCommand = "";
-        public const string DocumentLineItemGetByDocumentIdSqlCommand = "";
-        public const string DocumentItemManipulateSqlCommand = "";
-        public const string DocumentDocumentManipulateSqlCommand = "";
+        public const string DocumentGetNewestItemToSendSqlCommand = "SELECT TOP 1 * FROM DocumentWriteOff WHERE IsSentToServer = 0 ORDER BY DocumentDate DESC";
+        public const string DocumentLineItemGetByDocumentIdSqlCommand = "SELECT * FROM DocumentWriteOffLineItem WHERE DocumentWriteOffGuid = @DocumentWriteOffGuid ORDER BY DetailId";
+        public const string DocumentItemManipulateSqlCommand = "UPDATE DocumentWriteOff SET IsSigned = 1, IsSentToServer = 1 WHERE DocumentWriteOffGuid = @DocumentWriteOffGuid";
+        public const string DocumentDocumentManipulateSqlCommand = "UPDATE DocumentWriteOff SET IsSentToServer = 1 WHERE DocumentWriteOffGuid = @DocumentWriteOffGuid; "
+            + "UPDATE DocumentWriteOffLineItem SET IsSentToServer = 1 WHERE DocumentWriteOffGuid = @DocumentWriteOffGuid";
     }
 
     /// <summary>
@@ -80,8 +83,9 @@ namespace Pill.POS.Sync.Logics.Services.Documents
     /// </summary>
     public static class StorageMovementDocumentSqlQuery
     {
-        public const string DocumentGetNewestItemToSendSqlCommand = "";
-        public const string DocumentLineItemGetByDocumentIdSqlCommand = "";
-        public const string DocumentDocumentManipulateSqlCommand = "";
+        public const string DocumentGetNewestItemToSendSqlCommand = "SELECT TOP 1 * FROM DocumentStorageMovement WHERE IsSentToServer = 0 ORDER BY DocumentDate DESC";
+        public const string DocumentLineItemGetByDocumentIdSqlCommand = "SELECT * FROM DocumentStorageMovementLineItem WHERE DocumentStorageMovementGuid = @DocumentStorageMovementGuid ORDER BY OrderNumber";
+        public const string DocumentDocumentManipulateSqlCommand = "UPDATE DocumentStorageMovement SET IsSentToServer = 1 WHERE DocumentStorageMovementGuid = @DocumentStorageMovementGuid; "
+            + "UPDATE DocumentStorageMovementLineItem SET IsSentToServer = 1 WHERE DocumentStorageMovementGuid = @DocumentStorageMovementGuid";
     }
 }

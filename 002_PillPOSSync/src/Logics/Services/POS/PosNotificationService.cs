@@ -111,7 +111,7 @@ namespace Pill.POS.Sync.Logics.Services.POS
             {
                 // This reads the same table that InsertOrUpdateObjects writes to, so saved pages
                 // advance the cursor.
-                maxRowVersion = connection.QueryFirstOrDefault<long>("select max(RowVersion) from PosNotification", null);
+                maxRowVersion = connection.QueryFirstOrDefault<long?>("select max(RowVersion) from PosNotification", null) ?? 0;
             }
 
             return maxRowVersion;

@@ -106,7 +106,7 @@ namespace Pill.POS.Sync.Logics.Services.POS
             {
                 // The cursor comes from ProductStopListGroupDayItem. The loop advances only if
                 // rows there gain higher RowVersion values after each insert.
-                maxRowVersion = connection.QueryFirstOrDefault<long>("select max(RowVersion) from ProductStopListGroupDayItem", null);
+                maxRowVersion = connection.QueryFirstOrDefault<long?>("select max(RowVersion) from ProductStopListGroupDayItem", null) ?? 0;
             }
 
             return maxRowVersion;

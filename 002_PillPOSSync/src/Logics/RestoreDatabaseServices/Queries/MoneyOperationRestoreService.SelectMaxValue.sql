@@ -1,0 +1,1 @@
+SELECT ISNULL(MAX(RowVersionValue), 0) FROM [dbo].[MoneyOperation]
