@@ -4,8 +4,6 @@ using Pill.POS.Sync.Logics.Managers.Models;
 using Pill.POS.Sync.Logics.Services;
 using System.Diagnostics;
 using System.IO;
-using System.Net.Sockets;
-using System.Threading;
 using Xunit;
 using static Pill.POS.Sync.Tests.MainSyncJobTests;
 
@@ -29,7 +27,7 @@ namespace Pill.POS.Sync.Tests
             var headOffice = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(StandIns.Root, "stubs/HeadOffice/bin/Debug/net10.0/HeadOfficeStandIn.dll")}\" --api-port 8173 --mxik-port 8174 --store \"{store}\" --clock-offset-minutes 11") { UseShellExecute = false });
             try
             {
-                WaitForPort(8173);
+                StandIns.WaitForPort(8173);
                 AppSettings.APIClientAddress = "http://127.0.0.1:8173";
                 standIns.RegisterTill();
                 Sql("DELETE FROM AppMinimumRequirement");
@@ -46,22 +44,6 @@ namespace Pill.POS.Sync.Tests
             {
                 AppSettings.APIClientAddress = address;
                 headOffice.Kill();
-            }
-        }
-
-        private static void WaitForPort(int port)
-        {
-            for (var i = 0; i < 300; i++)
-            {
-                try
-                {
-                    using (new TcpClient("127.0.0.1", port))
-                        return;
-                }
-                catch (SocketException)
-                {
-                    Thread.Sleep(100);
-                }
             }
         }
     }

@@ -60,7 +60,7 @@ namespace Pill.POS.Sync.Tests
             return Process.Start(new ProcessStartInfo("dotnet", $"\"{path}\" {arguments}") { UseShellExecute = false });
         }
 
-        private static void WaitForPort(int port)
+        internal static void WaitForPort(int port)
         {
             for (var i = 0; i < 300; i++)
             {
