@@ -33,8 +33,7 @@ CREATE TABLE [dbo].[Referent_Price] (
     [start_date] datetime NULL,
     [end_date] datetime NULL,
     [is_passive] bit NULL,
-    [row_version] bigint NULL,
-    [RowVersion] bigint NULL
+    [row_version] bigint NULL
 )
 GO
 CREATE TABLE [dbo].[ProductScore] (

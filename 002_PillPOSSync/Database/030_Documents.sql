@@ -272,8 +272,3 @@ CREATE TABLE [dbo].[DocumentReturnToSupplierOrderLineItem] (
     [ReGoodsCalculationMode] int NULL, [GcRecord] int NULL
 )
 GO
--- The last command counter of the return-to-supplier and stock-taking restores.
-CREATE PROCEDURE [dbo].[SP_GetTabletCommandCounter]
-AS
-SELECT ISNULL(MAX(GcRecord), 0) FROM DocumentReturnToSupplier
-GO

@@ -66,9 +66,9 @@ namespace Pill.POS.Sync
                 {
                     MxikCheckResponce205 result = this.Get<MxikCheckResponce205>("api/v1/marking/mxik/check?mxik_code=" + Mxik + "&language_id=uz");
 
-                    // success is nullable; a null, false or missing flag skips the update but
-                    // still counts as checked.
-                    if (result.success == true)
+                    // success is nullable; an empty body, or a null, false or missing flag, skips
+                    // the update but still counts as checked.
+                    if (result?.success == true)
                     {
                         UpdatedCount += UpdateProductClassCode(Mxik, Mxik, result.data ,con);
                     }

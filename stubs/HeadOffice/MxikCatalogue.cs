@@ -1,6 +1,7 @@
 // Stands in for the MXIK tax catalogue service that MxikSycerViewModel asks:
 // GET api/v1/marking/mxik/check?mxik_code=..&language_id=.. answers the packages of that class code
-// ({"success":true,"data":[PackageName...]}) from data/mxik.json, or {"success":false,...} for an unknown code.
+// ({"success":true,"data":[PackageName...]}) from data/mxik.json, or {"success":false,...} for an unknown code;
+// a code that is not all digits is a bad request, answered with an empty body.
 using System.Net;
 using System.Text.Json.Nodes;
 
@@ -23,6 +24,11 @@ public class MxikCatalogue
         }
 
         var code = context.Request.QueryString["mxik_code"];
+        if (string.IsNullOrEmpty(code) || !code.All(char.IsDigit))
+        {
+            HeadOffice.Answer(context, 400, "");
+            return;
+        }
         var packages = JsonNode.Parse(File.ReadAllText(file)).AsArray()
             .Where(p => (string)p["mxikCode"] == code)
             .Select(p => p.DeepClone())

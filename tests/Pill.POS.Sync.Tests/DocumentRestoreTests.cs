@@ -41,7 +41,6 @@ namespace Pill.POS.Sync.Tests
         [InlineData(typeof(RestoreDocumentCheckOFD), "CheckOFD")]
         [InlineData(typeof(RestoreDocumentInboundDeliveryOrder), "DocumentInboundDeliveryOrder")]
         [InlineData(typeof(RestoreDocumentReturnToSupplier), "DocumentReturnToSupplier")]
-        [InlineData(typeof(RestoreDocumentReturnToSupplierOrder), "DocumentReturnToSupplierOrder")]
         [InlineData(typeof(RestoreDocumentStockTaking), "DocumentStockTaking")]
         [InlineData(typeof(RestoreDocumentStorageMovement), "DocumentStorageMovement")]
         [InlineData(typeof(RestoreDocumentWriteOff), "DocumentWriteOff")]
@@ -54,6 +53,25 @@ namespace Pill.POS.Sync.Tests
 
             Assert.True(result.IsSuccess, result.Message.ToString());
             Assert.Single(result.Message.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
+        }
+
+        [Fact]
+        public void ReturnAndStockTakingRestoresPageFromTheHighestGcRecordOfTheirOwnTable()
+        {
+            var token = Token();
+            Sql("DELETE FROM DocumentReturnToSupplierOrder; DELETE FROM DocumentReturnToSupplier; DELETE FROM DocumentStockTaking");
+            Sql("INSERT INTO DocumentReturnToSupplier (DocumentReturnToSupplierGuid, GcRecord) VALUES (NEWID(), 3)");
+            Sql("INSERT INTO DocumentStockTaking (DocumentStockTakingGuid, GcRecord) VALUES (NEWID(), 4)");
+
+            var order = new RestoreDocumentReturnToSupplierOrder(token).Restore();
+            var returned = new RestoreDocumentReturnToSupplier(token).Restore();
+            var stockTaking = new RestoreDocumentStockTaking(token).Restore();
+
+            // Head office's order (GcRecord 5, no lines) is restored once; the next page starts after it.
+            Assert.True(order.IsSuccess, order.Message.ToString());
+            Assert.Equal(new int?[] { 5 }, Query<int?>("SELECT GcRecord FROM DocumentReturnToSupplierOrder"));
+            Assert.Contains("DocumentReturnToSupplierGetMaxValue: 3,", returned.Message.ToString());
+            Assert.Contains("DocumentStockTakingGetMaxValues: 4,", stockTaking.Message.ToString());
         }
 
         [Fact]

@@ -109,14 +109,17 @@ namespace Pill.POS.Sync.Tests
             var token = Token();
             Sql("DELETE FROM DocumentStockTaking; DELETE FROM DocumentStockTakingLineItem");
             Sql("INSERT INTO DocumentStockTaking (DocumentStockTakingGuid, ShopSapCode, DocumentNumber, ItemsCount) VALUES (@Doc1, 'A001', 4, 1)", new { Doc1 });
-            Sql("INSERT INTO DocumentStockTakingLineItem (DocumentStockTakingLineItemGuid, DocumentStockTakingGuid, QuantityStock, QuantityFact, ExpirationDate) VALUES (NEWID(), @Doc1, 5, 4, '2027-01-01')", new { Doc1 });
+            Sql("INSERT INTO DocumentStockTakingLineItem (DocumentStockTakingLineItemGuid, DocumentStockTakingGuid, QuantityStock, QuantityFact, ExpirationDate, Timestamp) VALUES (NEWID(), @Doc1, 5, 4, '2027-01-01', GETDATE())", new { Doc1 });
+            // 200 older lines: every line of the document is sent.
+            Sql("INSERT INTO DocumentStockTakingLineItem (DocumentStockTakingLineItemGuid, DocumentStockTakingGuid, QuantityStock, QuantityFact, Timestamp) VALUES (NEWID(), @Doc1, 1, 1, '2020-01-01')", Enumerable.Repeat(new { Doc1 }, 200));
 
             var result = new DocumentStockTakingService(token).Syncronize(SyncGroup.DocumentReferences);
 
             Assert.True(result.IsSuccess, result.Message.ToString());
             var body = LastPost("signout/stock-taking");
             Assert.Equal(4, (int)body["DocumentNumber"]);
-            Assert.Equal(4m, (decimal)body["DocumentStockTakingLineItemList"].Single()["QuantityFact"]);
+            Assert.Equal(201, body["DocumentStockTakingLineItemList"].Count());
+            Assert.Equal(4m, (decimal)body["DocumentStockTakingLineItemList"].First()["QuantityFact"]);
             Assert.Equal(new[] { true }, Query<bool>("SELECT IsSendedToServer FROM DocumentStockTaking"));
         }
 
@@ -217,15 +220,17 @@ namespace Pill.POS.Sync.Tests
         public void ADeliverySignedAtTheTillIsNotOverwrittenButItsVersionMovesOn()
         {
             var token = Token();
-            SetUpDeliveries(lastVersion: 3);
-            Sql("INSERT INTO DocumentInboundDelivery (DocumentInboundDeliveryGuid, DocumentNumber, TotalSales, IsSigned, RowVersionValue) VALUES ('d0000000-0000-0000-0000-000000000004', 'ID-4 signed', 12, 1, 0)");
+            SetUpDeliveries(lastVersion: 2);
+            Sql("INSERT INTO DocumentInboundDelivery (DocumentInboundDeliveryGuid, DocumentNumber, TotalSales, IsSigned, RowVersionValue) VALUES ('d0000000-0000-0000-0000-000000000003', 'ID-3 signed', 12, 1, 0)");
 
             var result = new DocumentInboundDeliveryService(token).Syncronize(SyncGroup.Documents);
 
+            // The valid ID-4 after it is saved, and the run stays failed.
             Assert.False(result.IsSuccess);
             Assert.Contains(ErrorResource.TryToUpdateSignedDocument, result.Message.ToString());
-            var row = Query<(string, decimal, long)>("SELECT DocumentNumber, TotalSales, RowVersionValue FROM DocumentInboundDelivery WHERE DocumentInboundDeliveryGuid = 'd0000000-0000-0000-0000-000000000004'").Single();
-            Assert.Equal(("ID-4 signed", 12m, 4L), row);
+            var row = Query<(string, decimal, long)>("SELECT DocumentNumber, TotalSales, RowVersionValue FROM DocumentInboundDelivery WHERE DocumentInboundDeliveryGuid = 'd0000000-0000-0000-0000-000000000003'").Single();
+            Assert.Equal(("ID-3 signed", 12m, 3L), row);
+            Assert.Equal(new[] { "ID-4" }, Query<string>("SELECT DocumentNumber FROM DocumentInboundDelivery WHERE SyncSuccess = 1 AND DocumentNumber LIKE 'ID-%'"));
         }
 
         [Fact]

@@ -15,11 +15,11 @@ namespace Pill.POS.Sync.Tests
         [Fact]
         public void CheckUpdatesThePacksOfTheCodesInStockThatTheCatalogueKnows()
         {
-            Guid found2 = Guid.NewGuid(), found1 = Guid.NewGuid(), unknown = Guid.NewGuid(), noCode = Guid.NewGuid(), noStock = Guid.NewGuid();
+            Guid found2 = Guid.NewGuid(), found1 = Guid.NewGuid(), unknown = Guid.NewGuid(), noCode = Guid.NewGuid(), noStock = Guid.NewGuid(), malformed = Guid.NewGuid();
             using (var connection = Stored.Database())
             {
                 connection.Execute("DELETE FROM ProductPack; DELETE FROM ProductBatch; DELETE FROM Batch.BatchOperation");
-                foreach (var (product, code, quantityOut) in new[] { (found2, "03004001001000000", 0), (found1, "03004002001000000", 0), (unknown, "03004999001000000", 0), (noCode, null, 0), (noStock, "09018001001000000", 5) })
+                foreach (var (product, code, quantityOut) in new[] { (found2, "03004001001000000", 0), (found1, "03004002001000000", 0), (unknown, "03004999001000000", 0), (noCode, null, 0), (noStock, "09018001001000000", 5), (malformed, "n/a", 0) })
                 {
                     connection.Execute(@"INSERT INTO ProductPack (ProductPackGuid, ProductGuid, ProductClassCodeOFD) VALUES (@product, @product, @code);
                         INSERT INTO ProductBatch (ProductBatchGuid, ProductBatchCode, ProductGuid) VALUES (@product, 'B1', @product);
@@ -34,7 +34,8 @@ namespace Pill.POS.Sync.Tests
 
                     model.Check();
 
-                    Assert.Equal(3, model.CheckCounter);
+                    // The malformed code gets a bad request with an empty body: checked, not updated.
+                    Assert.Equal(4, model.CheckCounter);
                     Assert.Equal(3, model.UpdatedCount);
                     Assert.Equal(100, model.ProcessCount);
                     Assert.Equal("blister|1500002|2", Pack(connection, found2));

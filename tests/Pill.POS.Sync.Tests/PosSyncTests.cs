@@ -138,7 +138,7 @@ namespace Pill.POS.Sync.Tests
         }
 
         [Fact]
-        public void ProductOrdersArePostedButTheirMarkingNamesATableVariableNothingDeclares()
+        public void ProductOrdersArePostedAndMarkedSynced()
         {
             standIns.RegisterTill();
             var order = Guid.NewGuid();
@@ -149,10 +149,9 @@ namespace Pill.POS.Sync.Tests
 
                 var result = new ProductOrderService(TokenManager.GetToken()).Syncronize(SyncGroup.ProductReferences);
 
+                Assert.True(result.IsSuccess, result.Message.ToString());
                 Assert.Contains(order.ToString(), Stored.Bodies(standIns, "api/documents/productOrder").Last());
-                Assert.False(result.IsSuccess);
-                Assert.Contains("Must declare the table variable \"@ids\"", result.Message.ToString());
-                Assert.False(connection.QueryFirst<bool>("SELECT IsSynced FROM Doc.Header"));
+                Assert.True(connection.QueryFirst<bool>("SELECT IsSynced FROM Doc.Header"));
             }
         }
 
@@ -184,6 +183,9 @@ namespace Pill.POS.Sync.Tests
 
                 var first = ExecuteLocalProceduresJob.TryExecute();
                 var second = ExecuteLocalProceduresJob.TryExecute();
+                // More runs than the connection pool holds (100): each run gives its connections back.
+                for (var i = 0; i < 100; i++)
+                    Assert.True(ExecuteLocalProceduresJob.TryExecute().IsSuccess, "run " + i);
 
                 Assert.True(first.IsSuccess, first.Message.ToString());
                 Assert.True(second.IsSuccess, second.Message.ToString());

@@ -45,10 +45,11 @@ namespace Pill.POS.Sync.Tests
 
                 var results = ProductReferencesSyncJob.Execute(TokenManager.GetToken());
 
-                // Unit info pages up to the head office's last version; each row's upsert fails (the model lacks
-                // the columns it binds) and is skipped by the service.
-                Assert.True(results[0].IsSuccess, results[0].Message.ToString());
-                Assert.Equal(7, connection.QueryFirst<long>("SELECT RowVersionValue FROM ParameterSyncTableVersion WHERE TableName = 'ProductUnitInfo'"));
+                // Unit info: the first row's upsert fails (the model lacks the columns it binds); the run is
+                // failed with its cause, and the stored version stays where it was.
+                Assert.False(results[0].IsSuccess);
+                Assert.Contains("Must declare the scalar variable", results[0].Message.ToString());
+                Assert.Equal(0, connection.QueryFirst<long>("SELECT RowVersionValue FROM ParameterSyncTableVersion WHERE TableName = 'ProductUnitInfo'"));
                 // Unit barcodes: the procedure name and path are hidden strings.
                 Assert.False(results[1].IsSuccess);
                 // Analogs: the merge binds members the ProductAnalog model does not have.

@@ -73,7 +73,7 @@ namespace Pill.POS.Sync.Tests
         }
 
         [Fact]
-        public void ProductAndAssortmentRestoresStopAtTheirMergesTableVariable()
+        public void ProductAndAssortmentRestoresStopAtTheirMergesWhichBindMembersTheModelsLack()
         {
             standIns.RegisterTill();
             var token = TokenManager.GetToken();
@@ -82,9 +82,10 @@ namespace Pill.POS.Sync.Tests
             var assortment = POSRestoreManager.Restore(token).Single();
 
             Assert.False(products.IsSuccess);
-            Assert.Contains("Must declare the table variable \"@instance\"", products.Message.ToString());
+            Assert.Contains("Must declare the scalar variable \"@Id\"", products.Message.ToString());
             Assert.False(assortment.IsSuccess);
             Assert.Contains("AssortmentExclusion integration exception 1 - A001", assortment.Message.ToString());
+            Assert.Contains("Must declare the scalar variable \"@Id\"", assortment.Message.ToString());
         }
 
         [Fact]

@@ -1,7 +1,10 @@
 using Pill.POS.Sync.Logics.Jobs;
+using Pill.POS.Sync.Logics.Model.Auth;
 using Pill.POS.Sync.Logics.Services;
 using Pill.POS.Sync.MainForms;
+using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Pill.POS.Sync.Tests
@@ -32,6 +35,19 @@ namespace Pill.POS.Sync.Tests
                 Assert.True(form.RegisterCredentials());
                 Assert.Contains(StandIns.SapCode, File.ReadAllText(registrations));
                 Assert.Equal("kassa", new CredentialsService().GetCredentials().Username);
+
+                // Head office unreachable: a failed response, not an exception.
+                var address = AppSettings.APIClientAddress;
+                try
+                {
+                    AppSettings.APIClientAddress = "http://127.0.0.1:1";
+                    Assert.False(AuthenticationService.Register(new Credentials { SapCode = StandIns.SapCode, Password = "secret" }).IsSuccessStatusCode);
+                    Assert.False(form.RegisterCredentials());
+                }
+                finally
+                {
+                    AppSettings.APIClientAddress = address;
+                }
             }
         }
 
@@ -43,7 +59,10 @@ namespace Pill.POS.Sync.Tests
                 AppSettings.RestoreMode = true;
                 Assert.IsType<RestoreRegistry>(SyncInfoForm.CreateRegistry());
                 AppSettings.RestoreMode = false;
-                Assert.IsType<JobRegistry>(SyncInfoForm.CreateRegistry());
+                var registry = SyncInfoForm.CreateRegistry();
+                Assert.IsType<JobRegistry>(registry);
+                // The main sync runs every SyncInterval minutes (App.config of the tests: 20).
+                Assert.Equal(TimeSpan.FromMinutes(20), registry.Schedules.Single().Interval);
             }
             finally
             {

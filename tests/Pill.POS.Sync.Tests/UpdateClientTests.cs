@@ -1,4 +1,5 @@
 using Evlalix.Updater.Client;
+using Evlalix.Updater.Reporters;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -74,6 +75,21 @@ namespace Pill.POS.Sync.Tests
             Assert.Equal(Bytes(2, 100), File.ReadAllBytes(Path.Combine(appFolder, "Pill.POS.Sync.exe.config")));
         }
 
+        [Fact]
+        public void AFileThatEndsBeforeItsListedSizeFailsTheUpdateAndIsNotWritten()
+        {
+            PutFiles("big.bin", Bytes(4, 600000), Bytes(5, 600000));
+
+            using (var client = new UpdateClient(StartServer()))
+            {
+                // The server's copy is replaced by a shorter one between the listing and the download.
+                client.SetReporter(new ServerFileShrinks(Path.Combine(serverFolder, subfolder, "big.bin")));
+                Assert.ThrowsAny<Exception>(() => client.Update());
+            }
+
+            Assert.False(File.Exists(Path.Combine(appFolder, "big.bin.update")));
+        }
+
         public void Dispose()
         {
             if (server != null && !server.HasExited)
@@ -94,6 +110,23 @@ namespace Pill.POS.Sync.Tests
         {
             File.WriteAllBytes(Path.Combine(appFolder, name), local);
             File.WriteAllBytes(Path.Combine(serverFolder, subfolder, name), remote);
+        }
+
+        private class ServerFileShrinks : IUpdateReporter
+        {
+            private readonly string path;
+
+            public ServerFileShrinks(string path) => this.path = path;
+
+            public long Total => 0;
+            public long Current => 0;
+            public int Percentage => 0;
+            public long DownloadedBytes => 0;
+            public string DownloadedBytesInWords => "";
+            public bool CancelRequested => false;
+            public void SetTotal(long total) => File.WriteAllBytes(path, Bytes(6, 100));
+            public void AddProgress(long value) { }
+            public void AddDownloadedBytes(long bytesLength) { }
         }
 
         /// <summary>Starts the stand-in built in the same configuration as this test and returns its address.</summary>

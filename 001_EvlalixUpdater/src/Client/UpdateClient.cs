@@ -37,7 +37,7 @@ namespace Evlalix.Updater.Client
                 else
                 {
                     var TcpBinding = new NetTcpBinding();
-                    TcpBinding.Security.Mode = SecurityMode.None;
+                    TcpBinding.Security.Mode = SecurityMode.Transport;
                     TcpBinding.MaxBufferSize = int.MaxValue;
                     TcpBinding.MaxReceivedMessageSize = 2147483647;
                     if (!updateServerAddress.Contains("net.tcp://"))
@@ -173,8 +173,8 @@ namespace Evlalix.Updater.Client
                     while (stream.Length < remoteFile.FileSize)
                     {
                         var response = server.Download(request);
-                        if (response.Bytes == null)
-                            break;
+                        if (response.Bytes == null || response.Bytes.Length == 0)
+                            throw new EndOfStreamException(remoteFile.Path + " ended at " + stream.Length + " of " + remoteFile.FileSize + " bytes.");
 
                         if (reporter != null)
                         {
@@ -267,8 +267,9 @@ namespace Evlalix.Updater.Client
 
                 Application.Current.Shutdown();
             }
-            catch 
+            catch (Exception ex)
             {
+                throw logger.LogAndReturnException(ex);
             }
             
         }
@@ -283,6 +284,7 @@ namespace Evlalix.Updater.Client
             }
             catch 
             {
+                server.Abort();
             }
             
         }

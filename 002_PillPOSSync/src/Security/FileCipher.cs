@@ -423,7 +423,7 @@ namespace Security
                 crypto.Close();
                 return result;
             }
-            catch
+            catch (Exception ex) when (!(ex is CryptographicException))
             {
             }
             return new byte[1];
@@ -485,7 +485,7 @@ namespace Security
                 crypto.Close();
                 return result;
             }
-            catch
+            catch (Exception ex) when (!(ex is CryptographicException))
             {
             }
             return new byte[1];
@@ -524,7 +524,7 @@ namespace Security
                 crypto.FlushFinalBlock();
                 output.Close();
                 crypto.Close();
-                return output;
+                return new MemoryStream(output.ToArray());
             }
             catch
             {

@@ -24,14 +24,15 @@ namespace Pill.POS.Sync.DataBaseUpdates.Updates
                 // An empty or whitespace value stops here, so Crypt.EncryptString never sees it.
                 if (string.IsNullOrWhiteSpace(plainPassword)) return;
                 var flatPassword = Crypt.EncryptString(plainPassword);
-                // There is no WHERE clause, so every HardwareDevices row, of any device type,
-                // receives this one encrypted value. plainPassword is passed along but not
-                // referenced by the SQL.
-                connection.Execute(@"update HardwareDevices set Password = @flatPassword", new
+                // Only the Acceptor rows holding this password receive the encrypted value; other
+                // devices keep their own passwords.
+                connection.Execute(@"update HardwareDevices set Password = @flatPassword where DeviceType = 'Acceptor' and Password = @plainPassword", new
                 {
                     plainPassword = plainPassword,
                     flatPassword = flatPassword
                 });
+                // A varchar column marks the password as encrypted, so ShouldUpdate is false from now on.
+                connection.Execute("ALTER TABLE HardwareDevices ALTER COLUMN Password varchar(200)");
             }
         }
 

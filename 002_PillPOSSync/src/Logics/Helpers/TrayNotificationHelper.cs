@@ -1,6 +1,8 @@
 namespace Pill.POS.Sync.Logics.Helpers
 {
+    using System;
     using System.Drawing;
+    using System.Threading.Tasks;
     using System.Windows.Forms;
 
     public class TrayNotificationHelper
@@ -16,7 +18,8 @@ namespace Pill.POS.Sync.Logics.Helpers
 
             trayIcon.ShowBalloonTip(0, "Операция успешна!", message, ToolTipIcon.Info);
 
-            trayIcon.Visible = false;
+            // The icon stays while the balloon shows, then is removed and released.
+            Task.Delay(TimeSpan.FromSeconds(10)).ContinueWith(task => trayIcon.Dispose());
         }
 
 
@@ -32,7 +35,8 @@ namespace Pill.POS.Sync.Logics.Helpers
 
             trayIcon.ShowBalloonTip(0, "Ошибка!", message, ToolTipIcon.Error);
 
-            trayIcon.Visible = false;
+            // The icon stays while the balloon shows, then is removed and released.
+            Task.Delay(TimeSpan.FromSeconds(10)).ContinueWith(task => trayIcon.Dispose());
         }
 
 
@@ -46,7 +50,8 @@ namespace Pill.POS.Sync.Logics.Helpers
 
             trayIcon.ShowBalloonTip(0, "Ошибка!", message, ToolTipIcon.Error);
 
-            trayIcon.Visible = false;
+            // The icon stays while the balloon shows, then is removed and released.
+            Task.Delay(TimeSpan.FromSeconds(10)).ContinueWith(task => trayIcon.Dispose());
         }
     }
 }

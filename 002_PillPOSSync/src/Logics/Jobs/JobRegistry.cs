@@ -23,11 +23,11 @@ namespace Pill.POS.Sync.Logics.Jobs
             // Əsas Synca Job-u
             try
             {
-                // Runs once at start-up, then every 15 minutes.
+                // Runs once at start-up, then every SyncInterval minutes.
                 Schedule(() => new MainSyncJob())
 	                .WithName(SyncConstants.JOB_NAME)
 					.ToRunNow()
-	                .AndEvery(15).Minutes();
+	                .AndEvery(interval).Minutes();
             }
             catch (Exception ex)
             {

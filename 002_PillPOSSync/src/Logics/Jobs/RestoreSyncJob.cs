@@ -56,9 +56,7 @@ namespace Pill.POS.Sync.Logics.Jobs
             syncResults.AddRange(BeforeSyncJob.Execute(token));
             if (syncResults.Any(a => !a.IsSuccess))
             {
-                // This failure sends the results here and the caller sends them again, so they are
-                // reported twice.
-                PosSyncService.SendSyncResult(ref syncResults);
+                // The caller sends the results.
                 return;
             }
 

@@ -18,9 +18,9 @@ namespace Pill.POS.Sync.Logics.Services
         public static HttpResponseMessage Register(Credentials credentials)
         {
             var restClient = HttpConnectionHelper.GetHttpClient();
-            // An empty response is returned if the request throws, so callers see a default status
-            // code instead of an exception.
-            var response = new HttpResponseMessage();
+            // A ServiceUnavailable response is returned if the request fails, so callers see a failed
+            // status instead of an exception.
+            var response = new HttpResponseMessage(System.Net.HttpStatusCode.ServiceUnavailable);
 
             // This result is filled in but never returned; only the log shows what happened.
             var syncResult = new SyncResult()
@@ -32,9 +32,8 @@ namespace Pill.POS.Sync.Logics.Services
                 SyncLogManager.Info("Регистрация учетной записи, SAP: " + credentials.SapCode + " - начало");
                 syncResult.Message.AppendLine("Регистрация учетной записи, SAP: " + credentials.SapCode + " - начало");
 
-                // Blocking on .Result wraps network failures in AggregateException, which the
-                // HttpRequestException catch below does not handle, so those errors propagate.
-                response = restClient.PostAsJsonAsync("sapconnector/register", credentials).Result;
+                // GetResult rethrows a network failure as the HttpRequestException caught below.
+                response = restClient.PostAsJsonAsync("sapconnector/register", credentials).GetAwaiter().GetResult();
                 if (!response.IsSuccessStatusCode)
                 {
                     SyncLogManager.Error("Регистрация учетной записи:" + response.Content.ReadAsStringAsync().Result);

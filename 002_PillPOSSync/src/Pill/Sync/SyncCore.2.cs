@@ -34,7 +34,7 @@ namespace Pill.Sync
                 isParentUseSecurePilot, isProxy, isProxyServer, isSecurePilot, launchProcess, localUseCoreEngine,
                 lockForIncomingEvenIfNotVerified, lockoutUponDateTimeTampering, logDebugToFile, logOutgoing,
                 looseIncomingRdbmsFailure, masterAutoIncrementsSlave, mergeReplicationCountDuringCheckMode,
-                monitorAbsences, noIncrementColumnSort, noRunEvery60Sec, notifyPolling,
+                monitorAbsences, noIncrementColumnSort, noRunEvery60Sec, notifyPolling, parseReplications,
                 notifyPollingForNonSubscribers, outgoingBatchesMaximum, pollIncomingMessages, preventIncoming,
                 recheckPreviouslyChecked, rescanTablesWithReplications, runOutgoingAndIncoming,
                 saveReplicationToFile, showDebug, showHeartbeatPacket, skipAlreadyExportedBatches,

@@ -544,8 +544,8 @@ namespace Pill.Sync
                     else saveReplicationToFile = false;
 
                     // parseReplications
-                    if (section.GetSetting("CSYNC:parseReplications") != null) saveReplicationToFile = bool.Parse(section.GetSetting("CSYNC:parseReplications"));
-                    else saveReplicationToFile = false;
+                    if (section.GetSetting("CSYNC:parseReplications") != null) parseReplications = bool.Parse(section.GetSetting("CSYNC:parseReplications"));
+                    else parseReplications = false;
 
                     // debugStorageLocation
                     debugStorageLocation = false;

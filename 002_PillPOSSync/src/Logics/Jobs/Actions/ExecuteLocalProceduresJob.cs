@@ -37,7 +37,7 @@ namespace Pill.POS.Sync.Logics.Jobs.Actions
 
         private static void CreateIfNotExists()
         {
-            var connection = new SqlConnection(DatabaseConnectionManager.GetConnectionString());
+            using var connection = new SqlConnection(DatabaseConnectionManager.GetConnectionString());
 
             connection.Open();
 
@@ -46,7 +46,7 @@ namespace Pill.POS.Sync.Logics.Jobs.Actions
 
         private static void InternalExecute()
         {
-            var connection = new SqlConnection(DatabaseConnectionManager.GetConnectionString());
+            using var connection = new SqlConnection(DatabaseConnectionManager.GetConnectionString());
 
             connection.Open();
 

@@ -11,6 +11,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Net.Http;
+using System.Transactions;
 
 namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Documents
 {
@@ -84,17 +85,19 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Documents
         }
 
         /// <summary>
-        /// Each document is handled in turn: header, lines, then checks. A failed check throws and
-        /// stops the remaining documents and pages, but the failing header and lines are already
-        /// inserted.
+        /// Each document is handled in turn: header, lines, then checks, in one transaction. A failed
+        /// check throws, rolls back the failing header and lines, and stops the remaining documents
+        /// and pages.
         /// </summary>
         public override void InsertObjects(List<DocumentInboundDeliveryOrder> documents)
         {
             foreach (var document in documents)
             {
+                using var transaction = new TransactionScope();
                 InternalInsertDocumentHeader(document);
                 InternalInsertDocumentLineItems(document.DocumentInboundDeliveryOrderLineItemList);
                 UpdateDocumentIfSuccess(document);
+                transaction.Complete();
                 SyncLogManager.Info("Malzeme Alım Belge Kullanıcıları Localde Oluşturuldu. Adet: " + documents.Count);
                 _syncResult.Message?.AppendLine("Malzeme Alım Belge Kullanıcıları Localde Oluşturuldu. Adet: " + documents.Count);
             }

@@ -76,13 +76,13 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Documents {
         }
 
         /// <summary>
-        /// The counter is read as int by QueryFirstOrDefault, so it is 0 when the procedure returns
-        /// no row, and it widens to long on return.
+        /// The counter is the highest GcRecord restored so far, read as int by QueryFirstOrDefault,
+        /// so it is 0 when the table is empty, and it widens to long on return.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override long GetMaxValue() {
             using(SqlConnection conn = new SqlConnection(DatabaseConnectionManager.GetConnectionString())) {
-                return conn.QueryFirstOrDefault<int>("SP_GetTabletCommandCounter", commandType: System.Data.CommandType.StoredProcedure);
+                return conn.QueryFirstOrDefault<int>("select top(1) GcRecord from DocumentReturnToSupplier order by GcRecord desc");
             }
         }
 

@@ -121,7 +121,7 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Documents
         }
 
         /// <summary>
-        /// Inserts only the guid into the header row. All other columns take their table defaults.
+        /// Inserts the guid and GcRecord, the paging key, into the header row. All other columns take their table defaults.
         /// It is a plain insert, so restoring a guid that is already present hits whatever key
         /// constraint the table has.
         /// </summary>
@@ -133,7 +133,7 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Documents
             using (var connection = new SqlConnection(DatabaseConnectionManager.GetConnectionString()))
             {
                 connection.Execute($"insert into DocumentReturnToSupplierOrder " +
-                                       $"(DocumentReturnToSupplierOrderGuid) values(@DocumentReturnToSupplierOrderGuid)",
+                                       $"(DocumentReturnToSupplierOrderGuid, GcRecord) values(@DocumentReturnToSupplierOrderGuid, @GcRecord)",
                     document);
             }
         }

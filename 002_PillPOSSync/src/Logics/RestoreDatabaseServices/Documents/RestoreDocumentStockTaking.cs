@@ -87,12 +87,12 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Documents {
         }
 
         /// <summary>
-        /// QueryFirstOrDefault&lt;int&gt; yields 0 when the procedure returns no row.
+        /// The highest GcRecord restored so far; QueryFirstOrDefault&lt;int&gt; yields 0 when the table is empty.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override long GetMaxValue() {
             using (SqlConnection conn = new SqlConnection(DatabaseConnectionManager.GetConnectionString())) {
-                return conn.QueryFirstOrDefault<int>("SP_GetTabletCommandCounter", commandType: System.Data.CommandType.StoredProcedure);
+                return conn.QueryFirstOrDefault<int>("select top(1) GcRecord from DocumentStockTaking order by GcRecord desc");
             }
         }
 

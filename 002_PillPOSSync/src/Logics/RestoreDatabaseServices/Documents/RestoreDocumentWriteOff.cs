@@ -162,8 +162,8 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Documents
             {
                 this._syncResult.IsSuccess = false;
                 this._syncResult.Message
-                    ?.AppendLine($"Document no-> {nameof(document.DocumentWriteOffGuid)} is not qualified to Update because of Exceptions");
-                SyncLogManager.Error($"Document no-> {nameof(document.DocumentWriteOffGuid)} is not qualified to Update because of Exceptions");
+                    ?.AppendLine($"Document no-> {document.DocumentWriteOffGuid} is not qualified to Update because of Exceptions");
+                SyncLogManager.Error($"Document no-> {document.DocumentWriteOffGuid} is not qualified to Update because of Exceptions");
                 return false;
             }
             return true;

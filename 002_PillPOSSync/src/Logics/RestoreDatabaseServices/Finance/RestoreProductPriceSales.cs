@@ -150,7 +150,7 @@ insert into [IntegrationClientSide].[dbo].[ProductPriceSales] (
       , Timestamp
 )
 values (
-  newid()
+  @Id
   ,@RowVersionValue
   ,@CompanyId
   ,@CalcSalePriceFromAmount

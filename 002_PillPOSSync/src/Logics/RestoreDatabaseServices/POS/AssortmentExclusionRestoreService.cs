@@ -81,13 +81,13 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.POS
                     try
                     {
                         connection.Execute(@"MERGE [AssortmentExclusions] AS Target
-		USING (SELECT TOP 1 * FROM @instance) AS Source ON Target.Id = Source.Id
+		USING (SELECT @Id AS [Id], @ShopId AS [ShopId], @AssortmentId AS [AssortmentId], @ProductId AS [ProductId], @IsActive AS [IsActive], @RowVersionValue AS [RowVersionValue]) AS Source ON Target.Id = Source.Id
 		WHEN MATCHED THEN UPDATE SET [ShopId] = Source.[ShopId],[AssortmentId] = Source.[AssortmentId],[ProductId] = Source.[ProductId],[IsActive] = Source.[IsActive],[RowVersionValue] = Source.[RowVersionValue]
 		WHEN NOT MATCHED THEN INSERT ([Id],[ShopId],[AssortmentId],[ProductId],[IsActive],[RowVersionValue]) VALUES (Source.[Id],Source.[ShopId],Source.[AssortmentId],Source.[ProductId],Source.[IsActive],Source.[RowVersionValue]);", item);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        throw new Exception($"AssortmentExclusion integration exception {item.RowVersionValue} - {item.ShopSapCode}");
+                        throw new Exception($"AssortmentExclusion integration exception {item.RowVersionValue} - {item.ShopSapCode}", ex);
                     }
                 });
             }

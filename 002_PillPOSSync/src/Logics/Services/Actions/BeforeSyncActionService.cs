@@ -66,7 +66,7 @@ namespace Pill.POS.Sync.Logics.Services.Actions
         {
             using (var connection = new SqlConnection(DatabaseConnectionManager.GetConnectionString()))
             {
-                return connection.QueryFirstOrDefault<int>("SELECT ISNULL(MAX(RowVersionValue),0) AS MaxRowVersion FROM SyncActions WITH (NOWAIT)");
+                return connection.QueryFirstOrDefault<long>("SELECT ISNULL(MAX(RowVersionValue),0) AS MaxRowVersion FROM SyncActions WITH (NOWAIT)");
             }
         }
 

@@ -311,7 +311,7 @@ namespace Pill.POS.Sync.Logics.Services.Documents
             DocumentInboundDeliveryOrder documentInboundDeliveryOrder = JsonConvert.DeserializeObject<DocumentInboundDeliveryOrder>(responseContent);
 
             //Belge API'da imzalı geldiyse sadece imzalı olan bilgiyi Update eder, lineitems'lara dokunmaz.
-            if (documentInboundDeliveryOrder.IsSigned == true)
+            if (documentInboundDeliveryOrder?.IsSigned == true)
             {
                 // Header fields only are compared. Line items are not checked, and every listed
                 // field must be equal before the local row is updated.

@@ -173,7 +173,7 @@ namespace Pill.POS.Sync.Logics.Services.Documents
 
             // The comparison only happens when the server copy is signed. Every listed header
             // field must be equal for the document to count as already accepted.
-            if (updateDocument.IsSigned == true)
+            if (updateDocument?.IsSigned == true)
             {
                 isSameDataList.AddRange(new[]
                 {
@@ -336,7 +336,6 @@ namespace Pill.POS.Sync.Logics.Services.Documents
                 connection.Execute(QueryResource.QueryProejectUpdateDocumentIfSuccess, document);
             }
 
-            syncResult.IsSuccess = true;
             syncResult.Message?.AppendLine(SystemResource.SyncSuccessMessage);
             SyncLogManager.Info(SystemResource.LogCreatedBy + document.CreatedBy + SystemResource.LogModifiedBy + document.ModifiedBy + SystemResource.LogService);
         }

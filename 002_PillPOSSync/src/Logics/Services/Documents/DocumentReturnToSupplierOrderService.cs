@@ -158,11 +158,11 @@ namespace Pill.POS.Sync.Logics.Services.Documents
         {
             List<bool> comparisonResult = new List<bool>();
             // Assumes the 400 body is a serialized order. If the body does not match that shape,
-            // deserializing may throw or return null, and the resulting exception is caught by
-            // Syncronize.
+            // deserializing may throw, and the exception is caught by Syncronize; an empty body
+            // gives null, which counts as not signed.
             DocumentReturnToSupplierOrder requestsRoot = JsonConvert.DeserializeObject<DocumentReturnToSupplierOrder>(responseContent);
 
-            if (requestsRoot.IsSigned == true)
+            if (requestsRoot?.IsSigned == true)
             {
                 comparisonResult.AddRange(new bool[]
                 {

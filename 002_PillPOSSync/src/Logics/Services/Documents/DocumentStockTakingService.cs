@@ -70,11 +70,10 @@ namespace Pill.POS.Sync.Logics.Services.Documents
 
                         httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Token", Token);
 
-                        // Only the 200 line items with the newest Timestamp are attached; older
-                        // items of a larger document are not sent.
+                        // Every line item is attached, newest Timestamp first.
                         document.DocumentStockTakingLineItemList = connection
                             .Query<DocumentStockTakingLineItem>(
-                                "SELECT TOP 200 * FROM [DocumentStockTakingLineItem] WHERE [DocumentStockTakingGuid]=@DocumentStockTakingGuid ORDER BY Timestamp DESC",
+                                "SELECT * FROM [DocumentStockTakingLineItem] WHERE [DocumentStockTakingGuid]=@DocumentStockTakingGuid ORDER BY Timestamp DESC",
                                 new { document.DocumentStockTakingGuid }).ToList();
 
                         SyncLogManager.Info($"Выгружается документ инвентаризаций №{document.DocumentNumber}");

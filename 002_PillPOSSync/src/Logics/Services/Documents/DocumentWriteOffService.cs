@@ -107,8 +107,8 @@ namespace Pill.POS.Sync.Logics.Services.Documents
             // below.
             var responseDocument = JsonConvert.DeserializeObject<DocumentWriteOff>(responseContent);
 
-            // A null IsSigned counts as not signed.
-            if (responseDocument.IsSigned == true)
+            // An empty body or a null IsSigned counts as not signed.
+            if (responseDocument?.IsSigned == true)
             {
                 documentCompareStatus.AddRange(new bool[]{
                     document.DocumentWriteOffGuid == responseDocument.DocumentWriteOffGuid,

@@ -168,10 +168,8 @@ namespace Pill.POS.Sync.Logics.Services.Finance
                 bool hasDocument;
                 do
                 {
-                    // AND binds tighter than OR, so this reads as IsSent = 0 OR (IsSent is 0 or
-                    // null AND IsError is 0 or null). A row with IsSent = 0 is selected even when
-                    // IsError is set.
-                    var query = $@"SELECT *  FROM Product_Score WITH (NOLOCK) WHERE IsSent = 0 OR ISNULL(IsSent, 0) = 0 AND ISNULL(IsError, 0) = 0";
+                    // Unsent rows (IsSent 0 or null) that are not in error.
+                    var query = $@"SELECT *  FROM Product_Score WITH (NOLOCK) WHERE (IsSent = 0 OR ISNULL(IsSent, 0) = 0) AND ISNULL(IsError, 0) = 0";
 
                     // Query buffers the rows, so calling Count() repeatedly does not re-run the
                     // SELECT.
@@ -210,9 +208,9 @@ namespace Pill.POS.Sync.Logics.Services.Finance
                             throw new Exception(detailStr.Result);
                         }
 
-                        // Dapper runs this UPDATE once per element of lstDocuments, writing each
-                        // row's own values back by ProductID.
-                        connection.Execute(@"UPDATE [dbo].[Product_Score] SET AnnualSales = @AnnualSales, Northwest5 = @Northwest5, North5 = @North5 
+                        // Dapper runs this UPDATE once per element of lstDocuments, marking each
+                        // row sent and writing its own values back by ProductID.
+                        connection.Execute(@"UPDATE [dbo].[Product_Score] SET IsSent = 1, AnnualSales = @AnnualSales, Northwest5 = @Northwest5, North5 = @North5 
                                 , Northeast5 = @Northeast5, Metropol5 = @Metropol5, Midwest5 = @Midwest5, West5 = @West5
                                 , SouthWest5 = @SouthWest5, Mid5 = @Mid5, South5 = @South5, SouthEast5 = @SouthEast5, East5 = @East5
                                 , Mediterranean5 = @Mediterranean5, Aegean5 = @Aegean5, Blacksea5 = @Blacksea5, DynamicCategory = @DynamicCategory

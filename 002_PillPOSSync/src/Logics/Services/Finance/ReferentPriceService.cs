@@ -88,7 +88,7 @@ namespace Pill.POS.Sync.Logics.Services.Finance
         {
             using (SqlConnection connection = new SqlConnection(DatabaseConnectionManager.GetConnectionString()))
             {
-                var rowVersion = connection.QueryFirstOrDefault<long>("SELECT ISNULL(MAX(RowVersion),0) FROM Referent_Price");
+                var rowVersion = connection.QueryFirstOrDefault<long>("SELECT ISNULL(MAX(row_version),0) FROM Referent_Price");
                 return rowVersion;
             }
         }
@@ -112,7 +112,7 @@ namespace Pill.POS.Sync.Logics.Services.Finance
             {
                 // The DELETE and INSERT commit together, so a failed insert does not leave the
                 // pair deleted.
-                var query = @"BEGIN TRAN DELETE dbo.Referent_Price WHERE store_id = @store_id AND item_id = @item_id INSERT INTO dbo.Referent_Price (store_id, item_id, price, start_date, 
+                var query = @"SET XACT_ABORT ON BEGIN TRAN DELETE dbo.Referent_Price WHERE store_id = @store_id AND item_id = @item_id INSERT INTO dbo.Referent_Price (store_id, item_id, price, start_date, 
                         end_date, is_passive, row_version) VALUES (@store_id, @item_id, @price, @start_date, @end_date, @is_passive, @row_version) COMMIT TRAN";
 
                 connection.Execute(query, referentPrice);

@@ -90,7 +90,7 @@ namespace Pill.POS.Sync.Logics.Services.POS
                             throw new System.Exception($"{resultjson.Result}");
                         }
 
-                        connection.Execute(@"UPDATE Doc.Header SET IsSynced = 1 WHERE Id IN (SELECT * FROM @ids)", productOrders);
+                        connection.Execute(@"UPDATE Doc.Header SET IsSynced = 1 WHERE ProductOrderGuid = @ProductOrderGuid", productOrders);
 
                         syncResult.Message?.AppendLine($"Process {nameof(ProductOrder)} documents Successfully Synced: {productOrders.Count()}");
                         SyncLogManager.Info($"Process {nameof(ProductOrder)} documents Successfully Synced: {productOrders.Count()}");

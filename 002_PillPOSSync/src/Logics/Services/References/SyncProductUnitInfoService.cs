@@ -50,9 +50,8 @@ namespace Pill.POS.Sync.Logics.Services.References
         }
 
         /// <summary>
-        /// Repeats until the API returns an empty page. Because row errors are swallowed during
-        /// upsert, a page whose rows all fail does not raise the stored maximum; the next request
-        /// then asks for the same version again.
+        /// Repeats until the API returns an empty page. A row that fails to upsert ends the run
+        /// before the stored maximum is raised, so the next run asks for the same page again.
         /// </summary>
         protected override SyncResult InternalGet()
         {
@@ -100,8 +99,7 @@ namespace Pill.POS.Sync.Logics.Services.References
         }
 
         /// <summary>
-        /// Unlike the sibling services, a failing row is skipped and the rest of the page is still
-        /// written.
+        /// As in the sibling services, a failing row stops the page.
         /// </summary>
         protected override void InsertOrUpdateObjects(IEnumerable<ProductUnitInfo> objects)
         {
@@ -112,8 +110,8 @@ namespace Pill.POS.Sync.Logics.Services.References
             {
                 foreach (var item in objects)
                 {
-                    // Any exception from this row's upsert is discarded and not logged or added to
-                    // the result message.
+                    // An exception from this row's upsert reaches Syncronize, which logs it and
+                    // reports the run failed.
                     try
                     {
                         connection.Execute(@"
@@ -141,13 +139,12 @@ namespace Pill.POS.Sync.Logics.Services.References
                     }
                     catch (Exception)
                     {
-
+                        throw;
                     }
                 }
 
-                // Stores the largest RowVersionValue in the page, including rows whose upsert
-                // failed, so the table version can run ahead of the data actually stored. For
-                // example, with versions 5, 9 and 7 it writes 9.
+                // Stores the largest RowVersionValue in the page, reached only when every row was
+                // stored. For example, with versions 5, 9 and 7 it writes 9.
                 if (objects != null && objects.Any())
                     connection.Execute("UPDATE dbo.ParameterSyncTableVersion SET RowVersionValue = @RowVersionValue WHERE [TableName] = 'ProductUnitInfo'", new { RowVersionValue = objects.Max(m => m.RowVersionValue) });
 
