@@ -2,7 +2,7 @@ namespace Pill.POS.Sync.Logics.Helpers
 {
     using System;
     using System.Drawing;
-    using System.Threading.Tasks;
+    using System.Threading;
     using System.Windows.Forms;
 
     public class TrayNotificationHelper
@@ -18,8 +18,9 @@ namespace Pill.POS.Sync.Logics.Helpers
 
             trayIcon.ShowBalloonTip(0, "Операция успешна!", message, ToolTipIcon.Info);
 
-            // The icon stays while the balloon shows, then is removed and released.
-            Task.Delay(TimeSpan.FromSeconds(10)).ContinueWith(task => trayIcon.Dispose());
+            // The icon stays while the balloon shows, then is removed and released on this thread.
+            Thread.Sleep(TimeSpan.FromSeconds(5));
+            trayIcon.Dispose();
         }
 
 
@@ -35,8 +36,9 @@ namespace Pill.POS.Sync.Logics.Helpers
 
             trayIcon.ShowBalloonTip(0, "Ошибка!", message, ToolTipIcon.Error);
 
-            // The icon stays while the balloon shows, then is removed and released.
-            Task.Delay(TimeSpan.FromSeconds(10)).ContinueWith(task => trayIcon.Dispose());
+            // The icon stays while the balloon shows, then is removed and released on this thread.
+            Thread.Sleep(TimeSpan.FromSeconds(5));
+            trayIcon.Dispose();
         }
 
 
@@ -50,8 +52,9 @@ namespace Pill.POS.Sync.Logics.Helpers
 
             trayIcon.ShowBalloonTip(0, "Ошибка!", message, ToolTipIcon.Error);
 
-            // The icon stays while the balloon shows, then is removed and released.
-            Task.Delay(TimeSpan.FromSeconds(10)).ContinueWith(task => trayIcon.Dispose());
+            // The icon stays while the balloon shows, then is removed and released on this thread.
+            Thread.Sleep(TimeSpan.FromSeconds(5));
+            trayIcon.Dispose();
         }
     }
 }
