@@ -29,7 +29,7 @@ namespace Evlalix.Updater.Client
                 {
                     var HttpBinding = new BasicHttpBinding();
                     HttpBinding.MaxBufferSize = int.MaxValue;
-                    HttpBinding.MaxReceivedMessageSize = 2147483647;
+                    HttpBinding.MaxReceivedMessageSize = int.MaxValue;
                     HttpBinding.ReaderQuotas.MaxArrayLength = int.MaxValue;
                     var HttpEndpoint = new EndpointAddress(new Uri(this.address));
                     server = new UpdateServiceClient(HttpBinding, HttpEndpoint);
@@ -39,7 +39,7 @@ namespace Evlalix.Updater.Client
                     var TcpBinding = new NetTcpBinding();
                     TcpBinding.Security.Mode = SecurityMode.Transport;
                     TcpBinding.MaxBufferSize = int.MaxValue;
-                    TcpBinding.MaxReceivedMessageSize = 2147483647;
+                    TcpBinding.MaxReceivedMessageSize = int.MaxValue;
                     if (!updateServerAddress.Contains("net.tcp://"))
                     {
                         this.address = string.Format("net.tcp://{0}/UpdateServer", updateServerAddress);
