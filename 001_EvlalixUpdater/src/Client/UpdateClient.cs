@@ -22,7 +22,7 @@ namespace Evlalix.Updater.Client
         {
             try
             {
-                APP_PATH = System.AppDomain.CurrentDomain.BaseDirectory;
+                APP_PATH = AppDomain.CurrentDomain.BaseDirectory;
                 logger = new ServiceLogger(new FileLogger());
                 this.address = updateServerAddress;
                 if (updateServerAddress.Contains("http://") || updateServerAddress.Contains("https://"))
@@ -237,7 +237,7 @@ namespace Evlalix.Updater.Client
                 }
                 catch (Exception ex)
                 {
-                    System.Windows.MessageBox.Show(ex.ToString());
+                    MessageBox.Show(ex.ToString());
                 }
             }
            
@@ -260,7 +260,7 @@ namespace Evlalix.Updater.Client
         {
             try
             {
-                var StartInfo = new ProcessStartInfo(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName);
+                var StartInfo = new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName);
                 StartInfo.Verb = "runas";
                 StartInfo.Arguments = string.Format("update \"{0}\" \"{1}\"", this.address, executorPath);
                 Process.Start(StartInfo);

@@ -1,7 +1,6 @@
 namespace Evlalix.Updater.Utils
 {
     using System;
-    using System.ServiceModel;
 
     public interface ILogger
     {
