@@ -164,56 +164,37 @@ namespace Evlalix.Updater.Client
         }
         void downloadFile(RemoteFile remoteFile, LocalFile localFile)
         {
-            try
+            var request = new DownloadRequest { FilePath = remoteFile.Path };
+
+            using (var stream = new MemoryStream((int)remoteFile.FileSize))
             {
-                var request = new DownloadRequest { FilePath = remoteFile.Path };
-
-                using (var stream = new MemoryStream((int)remoteFile.FileSize))
+                while (stream.Length < remoteFile.FileSize)
                 {
-                    while (stream.Length < remoteFile.FileSize)
+                    var response = server.Download(request);
+                    if (response.Bytes == null || response.Bytes.Length == 0)
+                        throw new EndOfStreamException(remoteFile.Path + " ended at " + stream.Length + " of " + remoteFile.FileSize + " bytes.");
+
+                    if (reporter != null)
                     {
-                        var response = server.Download(request);
-                        if (response.Bytes == null || response.Bytes.Length == 0)
-                            throw new EndOfStreamException(remoteFile.Path + " ended at " + stream.Length + " of " + remoteFile.FileSize + " bytes.");
-
-                        if (reporter != null)
-                        {
-                            reporter.AddDownloadedBytes(response.Bytes.Length);
-                        }
-
-                        response.Bytes = ByteCompressor.DecompressBytes(response.Bytes);
-                        request.Offset += response.Bytes.Length;
-                        stream.Write(response.Bytes, 0, response.Bytes.Length);
+                        reporter.AddDownloadedBytes(response.Bytes.Length);
                     }
 
-                    try
-                    {
-                        var info = new FileInfo(localFile.Path);
-                        if (!info.Directory.Exists)
-                        {
-                            info.Directory.Create();
-                        }
-                        using (var writer = new StreamWriter(localFile.Path, false))
-                        {
-                            stream.WriteTo(writer.BaseStream);
-                            writer.Flush();
-                        }
-                    }
-                    catch (IOException)
-                    {
-                        throw;
-                    }
+                    response.Bytes = ByteCompressor.DecompressBytes(response.Bytes);
+                    request.Offset += response.Bytes.Length;
+                    stream.Write(response.Bytes, 0, response.Bytes.Length);
+                }
 
-
-
-                    
+                var info = new FileInfo(localFile.Path);
+                if (!info.Directory.Exists)
+                {
+                    info.Directory.Create();
+                }
+                using (var writer = new StreamWriter(localFile.Path, false))
+                {
+                    stream.WriteTo(writer.BaseStream);
+                    writer.Flush();
                 }
             }
-            catch (Exception)
-            {
-                throw;
-            }
-
         }
 
         public static void ChangeFilesWithUpdateExtensions()
