@@ -25,12 +25,12 @@ namespace Pill.POS.Sync
         /// </summary>
         public static void SaveCustomSettings(string key, string value)
         {
-            Configuration localAddress = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
 
-            SetSetting(localAddress, key, value);
+            SetSetting(config, key, value);
 
             // Save the configuration file.
-            localAddress.Save(ConfigurationSaveMode.Modified);
+            config.Save(ConfigurationSaveMode.Modified);
 
             // Force a reload of a changed section.
             ConfigurationManager.RefreshSection("appSettings");
@@ -53,7 +53,7 @@ namespace Pill.POS.Sync
 
         public static void SaveServerHardwareId(string value)
         {
-            SaveCustomSettings("HardwareID", value.ToString());
+            SaveCustomSettings("HardwareID", value);
         }
 
         /// <summary>
@@ -102,10 +102,10 @@ namespace Pill.POS.Sync
             }
         }
 
-        public static void SaveRestoreMode(bool visible)
+        public static void SaveRestoreMode(bool restoreMode)
         {
             // Produces "True" or "False", which bool.TryParse in LoadRestoreMode accepts.
-            SaveCustomSettings("RestoreMode", string.Format("{0}", visible));
+            SaveCustomSettings("RestoreMode", string.Format("{0}", restoreMode));
         }
     }
 }

@@ -77,8 +77,8 @@ namespace Pill.POS.Sync
                     // Progress fraction of codes checked, e.g. 3 of 12 gives 0.25 and ProcessCount
                     // 25. Division by zero cannot occur inside the loop, since it runs only when
                     // the list is non-empty.
-                    Decimal Process = CheckCounter / ((Decimal)MxikCodes.Count * (Decimal)1.0);
-                    ProcessCount = (Int32)(Process * (Decimal)100);
+                    Decimal progress = CheckCounter / (Decimal)MxikCodes.Count;
+                    ProcessCount = (Int32)(progress * 100);
                 }
             }
 
@@ -102,9 +102,9 @@ namespace Pill.POS.Sync
                 return false;
             }
 
-            DateTime? getDateOnly = JsonConvert.DeserializeObject<DateTime>(File.ReadAllText(MXIKCheckInfoFileName));
+            DateTime? lastCheckDate = JsonConvert.DeserializeObject<DateTime>(File.ReadAllText(MXIKCheckInfoFileName));
 
-            if ((DateTime.Now - getDateOnly).Value.Days >= 1)
+            if ((DateTime.Now - lastCheckDate).Value.Days >= 1)
             {
                 return false;
             }

@@ -16,20 +16,20 @@ namespace Pill.POS.Sync.DataBaseUpdates.Updates
             {
                 // Work happens only when Password is typed nvarchar. Any other type, or a missing
                 // column, leaves the data untouched.
-                var isEncrypted = connection.QueryFirstOrDefault<bool>("SELECT CASE WHEN COUNT(*) > 0 THEN 1 ELSE 0 END FROM [INFORMATION_SCHEMA].[COLUMNS] WHERE TABLE_NAME = 'HardwareDevices' AND COLUMN_NAME = 'Password' AND DATA_TYPE = 'nvarchar'");
-                if (!isEncrypted) return;
+                var isPlainText = connection.QueryFirstOrDefault<bool>("SELECT CASE WHEN COUNT(*) > 0 THEN 1 ELSE 0 END FROM [INFORMATION_SCHEMA].[COLUMNS] WHERE TABLE_NAME = 'HardwareDevices' AND COLUMN_NAME = 'Password' AND DATA_TYPE = 'nvarchar'");
+                if (!isPlainText) return;
                 // TOP 1 without ORDER BY picks an arbitrary non-null Acceptor password when there
                 // are several.
                 var plainPassword = connection.QueryFirstOrDefault<string>("SELECT TOP 1 Password FROM HardwareDevices WHERE Password IS NOT NULL AND DeviceType = 'Acceptor'");
                 // An empty or whitespace value stops here, so Crypt.EncryptString never sees it.
                 if (string.IsNullOrWhiteSpace(plainPassword)) return;
-                var flatPassword = Crypt.EncryptString(plainPassword);
+                var encryptedPassword = Crypt.EncryptString(plainPassword);
                 // Only the Acceptor rows holding this password receive the encrypted value; other
                 // devices keep their own passwords.
                 connection.Execute(@"update HardwareDevices set Password = @flatPassword where DeviceType = 'Acceptor' and Password = @plainPassword", new
                 {
                     plainPassword = plainPassword,
-                    flatPassword = flatPassword
+                    flatPassword = encryptedPassword
                 });
                 // A varchar column marks the password as encrypted, so ShouldUpdate is false from now on.
                 connection.Execute("ALTER TABLE HardwareDevices ALTER COLUMN Password varchar(200)");
