@@ -50,7 +50,7 @@ namespace Pill.POS.Sync.Logics.Services.References
         protected override SyncResult InternalGet()
         {
             var rowVersion = 0L;
-            bool answer;
+            bool hasMore;
 
             do
             {
@@ -58,7 +58,7 @@ namespace Pill.POS.Sync.Logics.Services.References
 
                 // pageSkip stays 0 because the row version cursor moves instead. Each page holds
                 // at most 1000 rows, as the server applies pagingCount.
-                var response = GetRequestToApi("erp/ProductPharmacologicEffect/Sync?minVerion=" + rowVersion.ToString() + "&pageSkip=0&pagingCount=1000");
+                var response = GetRequestToApi("erp/ProductPharmacologicEffect/Sync?minVerion=" + rowVersion.ToString() + "&pageSkip=0&pagingCount=" + SyncConstant.DefaultApiGetLimit);
 
                 if (!response.IsSuccessStatusCode)
                 {
@@ -71,7 +71,7 @@ namespace Pill.POS.Sync.Logics.Services.References
                 // A "null" body gives a null list and the Count below throws.
                 var objects = JsonConvert.DeserializeObject<List<ProductPharmacologicEffect>>(response.Content.ReadAsStringAsync().Result);
 
-                answer = objects.Count > 0;
+                hasMore = objects.Count > 0;
 
                 SyncLogManager.Info($"{rowVersion} inserted or updated. count: {objects.Count}");
                 syncResult.Message?.AppendLine($"{rowVersion} inserted or updated. count: {objects.Count}");
@@ -83,7 +83,7 @@ namespace Pill.POS.Sync.Logics.Services.References
 
                 syncResult.IsSuccess = true;
             }
-            while (answer);
+            while (hasMore);
 
             return syncResult;
         }

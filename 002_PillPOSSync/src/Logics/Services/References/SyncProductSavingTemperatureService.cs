@@ -63,7 +63,7 @@ namespace Pill.POS.Sync.Logics.Services.References
                 // bound, so no cursor is kept in memory.
                 long maxRowVersion = GetMaxRowVersion();
 
-                var httpResponse = GetRequestToApi("producdtsavingtemperature?rowVersionNumber=" + maxRowVersion.ToString() + "&top=1000");
+                var httpResponse = GetRequestToApi("producdtsavingtemperature?rowVersionNumber=" + maxRowVersion.ToString() + "&top=" + SyncConstant.DefaultApiGetLimit);
                 // A non-success status aborts the whole loop; pages already upserted stay in the
                 // database, and the next run resumes from their highest version.
                 if (!httpResponse.IsSuccessStatusCode)

@@ -71,7 +71,7 @@ namespace Pill.POS.Sync.Logics.Services.References
             // The starting value is never used, because the first statement in the loop overwrites
             // it.
             var rowVersion = 0L;
-            bool answer;
+            bool hasMore;
 
             do
             {
@@ -99,7 +99,7 @@ namespace Pill.POS.Sync.Logics.Services.References
                 var objects = JsonConvert.DeserializeObject<List<Product>>(response.Content.ReadAsStringAsync().Result);
 
                 // An empty page is the only way the loop stops.
-                answer = objects.Count > 0;
+                hasMore = objects.Count > 0;
 
                 SyncLogManager.Info($"{rowVersion} inserted or updated. count: {objects.Count}");
                 syncResult.Message?.AppendLine($"{rowVersion} inserted or updated. count: {objects.Count}");
@@ -116,7 +116,7 @@ namespace Pill.POS.Sync.Logics.Services.References
                 // succeeds.
                 syncResult.IsSuccess = true;
             }
-            while (answer);
+            while (hasMore);
 
             return syncResult;
         }
@@ -294,7 +294,7 @@ namespace Pill.POS.Sync.Logics.Services.References
         {
             using (var connection = new SqlConnection(DatabaseConnectionManager.GetConnectionString()))
             {
-                bool answer;
+                bool hasMore;
 
                 do
                 {
@@ -302,7 +302,7 @@ namespace Pill.POS.Sync.Logics.Services.References
                     // bracketed procedure name alone works as an EXEC call in SQL Server.
                     var objects = connection.Query<Product>(sql: "[erp].[GetProductToSend]").ToList();
 
-                    answer = objects.Count > 0;
+                    hasMore = objects.Count > 0;
 
                     SyncLogManager.Info($"Product Post Count: {objects.Count}");
                     syncResult.Message?.AppendLine($"Product Post Count: {objects.Count}");
@@ -333,7 +333,7 @@ namespace Pill.POS.Sync.Logics.Services.References
                         connection.Execute(sql: @"UPDATE [erp].[Product] SET [RowVersion] = 0 WHERE [ProductGuid] = @ProductGuid", param: new { product.ProductGuid });
                     });
                 }
-                while (answer);
+                while (hasMore);
             }
 
             return syncResult;

@@ -63,7 +63,7 @@ namespace Pill.POS.Sync.Logics.Services.References
                 // written so far.
                 long maxRowVersion = GetMaxRowVersion();
 
-                var httpResponse = GetRequestToApi("productunitInfo?rowVersionNumber=" + maxRowVersion.ToString() + "&top=1000");
+                var httpResponse = GetRequestToApi("productunitInfo?rowVersionNumber=" + maxRowVersion.ToString() + "&top=" + SyncConstant.DefaultApiGetLimit);
                 if (!httpResponse.IsSuccessStatusCode)
                 {
                     var content = httpResponse.Content.ReadAsStringAsync().Result;

@@ -61,7 +61,7 @@ namespace Pill.POS.Sync.Logics.Services.References
                 // forward.
                 long maxRowVersion = GetMaxRowVersion();
 
-                var httpResponse = GetRequestToApi("productunit?rowVersionNumber=" + maxRowVersion.ToString() + "&top=1000");
+                var httpResponse = GetRequestToApi("productunit?rowVersionNumber=" + maxRowVersion.ToString() + "&top=" + SyncConstant.DefaultApiGetLimit);
                 // A failed request stops all remaining paging; rows from earlier pages are kept.
                 if (!httpResponse.IsSuccessStatusCode)
                 {

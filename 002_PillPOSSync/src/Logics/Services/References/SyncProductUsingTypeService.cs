@@ -60,7 +60,7 @@ namespace Pill.POS.Sync.Logics.Services.References
                 // Re-read on every pass, so rows just stored determine where the next page begins.
                 long maxRowVersion = GetMaxRowVersion();
 
-                var httpResponse = GetRequestToApi("productusingtype?rowVersionNumber=" + maxRowVersion.ToString() + "&top=1000");
+                var httpResponse = GetRequestToApi("productusingtype?rowVersionNumber=" + maxRowVersion.ToString() + "&top=" + SyncConstant.DefaultApiGetLimit);
                 if (!httpResponse.IsSuccessStatusCode)
                 {
                     var content = httpResponse.Content.ReadAsStringAsync().Result;
