@@ -10,7 +10,7 @@ namespace Pill.POS.Sync.Logics.Helpers
         public static string EncryptString(string plainText)
         {
             var iv = new byte[16];
-            byte[] array;
+            byte[] encrypted;
 
             using (Aes aes = Aes.Create())
             {
@@ -28,12 +28,12 @@ namespace Pill.POS.Sync.Logics.Helpers
                             streamWriter.Write(plainText);
                         }
 
-                        array = memoryStream.ToArray();
+                        encrypted = memoryStream.ToArray();
                     }
                 }
             }
 
-            return Convert.ToBase64String(array);
+            return Convert.ToBase64String(encrypted);
         }
 
         public static string DecryptString(string cipherText)

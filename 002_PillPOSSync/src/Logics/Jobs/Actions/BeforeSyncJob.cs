@@ -8,12 +8,12 @@ namespace Pill.POS.Sync.Logics.Jobs.Actions
     {
         public static List<SyncResult> Execute(string token)
         {
-            var beforeSyncActionResults = new BeforeSyncActionService(token)
+            var beforeSyncActionResult = new BeforeSyncActionService(token)
                 .Syncronize(SyncGroup.Actions);
 
             return new List<SyncResult>()
             {
-                beforeSyncActionResults
+                beforeSyncActionResult
             };
         }
     }

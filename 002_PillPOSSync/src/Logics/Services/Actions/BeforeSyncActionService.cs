@@ -35,11 +35,11 @@ namespace Pill.POS.Sync.Logics.Services.Actions
         }
         protected override SyncResult InternalGet()
         {
-            bool response;
+            bool hasActions;
             do
             {
-                var sinceDate = GetMaxRowVersion();
-                var httpResponseMessage = GetRequestToApi("SyncActions/GetSyncActions?rowVersion=" + sinceDate);
+                var maxRowVersion = GetMaxRowVersion();
+                var httpResponseMessage = GetRequestToApi("SyncActions/GetSyncActions?rowVersion=" + maxRowVersion);
 
                 if (!httpResponseMessage.IsSuccessStatusCode)
                 {
@@ -49,15 +49,15 @@ namespace Pill.POS.Sync.Logics.Services.Actions
                     throw new Exception($"Statu :{httpResponseMessage.StatusCode} | Hata:{content}");
                 }
                 List<SyncAction> actions = JsonConvert.DeserializeObject<List<SyncAction>>(httpResponseMessage.Content.ReadAsStringAsync().Result);
-                response = actions.Count > 0;
-                SyncLogManager.Info($"Revizyon : {sinceDate} | Gelen Kayit Sayisi : {actions.Count}");
-                syncResult.Message?.AppendLine($"Revizyon : {sinceDate} | Gelen Kayit Sayisi : {actions.Count}");
+                hasActions = actions.Count > 0;
+                SyncLogManager.Info($"Revizyon : {maxRowVersion} | Gelen Kayit Sayisi : {actions.Count}");
+                syncResult.Message?.AppendLine($"Revizyon : {maxRowVersion} | Gelen Kayit Sayisi : {actions.Count}");
                 if (actions.Count > 0)
                 {
                     ExecuteBeforeAction(actions);
                 }
                 syncResult.IsSuccess = true;
-            } while (response);
+            } while (hasActions);
 
             return syncResult;
         }

@@ -72,23 +72,23 @@ namespace Pill.POS.Sync.Logics.Services.Documents
                 {
                     // Rows go out in ReceiptSeq order, and each pass re-reads the head of the
                     // table, so a row is sent again until its delete succeeds.
-                    var employee = connection.Query<DocumentCheckOFD>("SELECT TOP 1 * FROM DocumentCheckOFD ORDER BY ReceiptSeq")
+                    var document = connection.Query<DocumentCheckOFD>("SELECT TOP 1 * FROM DocumentCheckOFD ORDER BY ReceiptSeq")
                         .FirstOrDefault();
 
                     // The loop ends only when the table is empty or a send throws.
-                    isFind = employee != null;
+                    isFind = document != null;
 
-                    if (employee != null)
+                    if (document != null)
                     {
                         var httpClient = HttpConnectionHelper.GetHttpClient();
                         httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Token);
 
-                        SyncLogManager.Info($"{employee.ReceiptSeq}");
-                        syncResult.Message?.AppendLine($"{employee.ReceiptSeq}");
+                        SyncLogManager.Info($"{document.ReceiptSeq}");
+                        syncResult.Message?.AppendLine($"{document.ReceiptSeq}");
 
                         // The sync result of the HTTP call blocks the calling thread until the
                         // server answers.
-                        var responseMessage = httpClient.PostAsJsonAsync("api/pos-delete-check-OFD", employee).Result;
+                        var responseMessage = httpClient.PostAsJsonAsync("api/pos-delete-check-OFD", document).Result;
                         var content = responseMessage.Content.ReadAsStringAsync();
 
                         if (!responseMessage.IsSuccessStatusCode)
@@ -125,11 +125,11 @@ namespace Pill.POS.Sync.Logics.Services.Documents
 
                         connection.Execute(POS_PostDocumentCheckSQL, new
                         {
-                            DocumentCheckOFDGUID = employee.DocumentCheckOFDGUID
+                            DocumentCheckOFDGUID = document.DocumentCheckOFDGUID
                         });
 
-                        syncResult.Message?.AppendLine($"Delete Success:{employee.ReceiptSeq}");
-                        SyncLogManager.Info($"Delete Success:{employee.ReceiptSeq}");
+                        syncResult.Message?.AppendLine($"Delete Success:{document.ReceiptSeq}");
+                        SyncLogManager.Info($"Delete Success:{document.ReceiptSeq}");
                     }
                 }
                 while (isFind);

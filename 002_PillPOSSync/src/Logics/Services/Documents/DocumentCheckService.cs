@@ -75,30 +75,30 @@ namespace Pill.POS.Sync.Logics.Services.Documents
                     {
                         // The same receipt keeps coming back first until its delete succeeds, so
                         // the order of sending is kept across runs.
-                        var employee = connection.Query<DocumentCheck>("SELECT TOP 1 * FROM DocumentCheck ORDER BY DocumentNumber")
+                        var document = connection.Query<DocumentCheck>("SELECT TOP 1 * FROM DocumentCheck ORDER BY DocumentNumber")
                             .FirstOrDefault();
 
-                        isFind = employee != null;
+                        isFind = document != null;
 
-                        if (employee != null)
+                        if (document != null)
                         {
                             var httpClient = HttpConnectionHelper.GetHttpClient();
                             httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Token);
 
-                            SyncLogManager.Info($"{employee.DocumentNumber}");
-                            syncResult.Message?.AppendLine($"{employee.DocumentNumber}");
+                            SyncLogManager.Info($"{document.DocumentNumber}");
+                            syncResult.Message?.AppendLine($"{document.DocumentNumber}");
 
                             // Child rows are read with NOLOCK, so a receipt that is still being
                             // written may be sent with incomplete line items or payments.
-                            employee.DocumentCheckLineItemList = connection.Query<DocumentCheckLineItem>("SELECT * FROM DocumentCheckLineItem WITH(NOLOCK) WHERE DocumentCheckLineItem.DocumentCheckGuid = @DocumentCheckGuid", new
+                            document.DocumentCheckLineItemList = connection.Query<DocumentCheckLineItem>("SELECT * FROM DocumentCheckLineItem WITH(NOLOCK) WHERE DocumentCheckLineItem.DocumentCheckGuid = @DocumentCheckGuid", new
                             {
-                                DocumentCheckGuid = employee.DocumentCheckGuid
+                                DocumentCheckGuid = document.DocumentCheckGuid
                             }).ToList();
 
                             // Each line item gets at most one discount. QueryFirstOrDefault keeps
                             // only the first matching row, and Discount stays null when there is
                             // none.
-                            employee.DocumentCheckLineItemList.ForEach(x =>
+                            document.DocumentCheckLineItemList.ForEach(x =>
                             {
                                 x.Discount = connection.QueryFirstOrDefault<DocumentCheckLineItemDiscount>(@"
                                 SELECT * FROM DocumentCheckLineItemDiscount WITH(NOLOCK) 
@@ -108,17 +108,17 @@ namespace Pill.POS.Sync.Logics.Services.Documents
                                 });
                             });
 
-                            employee.DocumentCheckPaymentList = connection.Query<DocumentCheckPayment>("SELECT * FROM DocumentCheckPayment WITH(NOLOCK) WHERE DocumentCheckPayment.DocumentCheckGuid = @DocumentCheckGuid", new
+                            document.DocumentCheckPaymentList = connection.Query<DocumentCheckPayment>("SELECT * FROM DocumentCheckPayment WITH(NOLOCK) WHERE DocumentCheckPayment.DocumentCheckGuid = @DocumentCheckGuid", new
                             {
-                                DocumentCheckGuid = employee.DocumentCheckGuid
+                                DocumentCheckGuid = document.DocumentCheckGuid
                             }).ToList();
 
-                            SyncLogManager.Info($"Отправка чека:{employee.DocumentNumber}");
-                            syncResult.Message?.AppendLine($"Отправка чека:{employee.DocumentNumber}");
+                            SyncLogManager.Info($"Отправка чека:{document.DocumentNumber}");
+                            syncResult.Message?.AppendLine($"Отправка чека:{document.DocumentNumber}");
 
                             // The whole graph (receipt, items, discounts, payments) is serialized
                             // as JSON in a single request.
-                            var responseMessage = httpClient.PostAsJsonAsync("api/pos-delete-document-check", employee).Result;
+                            var responseMessage = httpClient.PostAsJsonAsync("api/pos-delete-document-check", document).Result;
                             var content = responseMessage.Content.ReadAsStringAsync();
 
                             if (!responseMessage.IsSuccessStatusCode)
@@ -168,11 +168,11 @@ namespace Pill.POS.Sync.Logics.Services.Documents
 
                             // Dapper takes @DocumentCheckGuid from the property of the same name
                             // on the receipt object.
-                            connection.Execute(POS_PostDocumentCheckSQL, employee);
+                            connection.Execute(POS_PostDocumentCheckSQL, document);
 
                             // The discounts were already removed by the batch above, so this
                             // per-item delete only repeats it.
-                            employee.DocumentCheckLineItemList.ForEach(x =>
+                            document.DocumentCheckLineItemList.ForEach(x =>
                             {
                                 connection.Execute(@"
                                 DELETE FROM DocumentCheckLineItemDiscount 
@@ -182,9 +182,9 @@ namespace Pill.POS.Sync.Logics.Services.Documents
                                 });
                             });
 
-                            syncResult.Message?.AppendLine($"Delete Success:{employee.DocumentNumber}");
+                            syncResult.Message?.AppendLine($"Delete Success:{document.DocumentNumber}");
 
-                            SyncLogManager.Info($"Delete Success:{employee.DocumentNumber}");
+                            SyncLogManager.Info($"Delete Success:{document.DocumentNumber}");
                         }
                     }
                     while (isFind);

@@ -67,16 +67,16 @@ namespace Pill.POS.Sync.Logics.Services.Documents
                 }
 
                 // A null body deserializes to null, and reading Count on it would then throw.
-                List<DocumentInboundDelivery> servergData = JsonConvert.DeserializeObject<List<DocumentInboundDelivery>>(responseMessage.Content.ReadAsStringAsync().Result);
+                List<DocumentInboundDelivery> serverData = JsonConvert.DeserializeObject<List<DocumentInboundDelivery>>(responseMessage.Content.ReadAsStringAsync().Result);
 
-                hasData = servergData.Count > 0;
+                hasData = serverData.Count > 0;
                 
-                SyncLogManager.Info(string.Format(SystemResource.LogSyncCountRecordFromServer, maxRowVersion, servergData.Count));
-                syncResult.Message?.AppendLine(string.Format(SystemResource.LogSyncCountRecordFromServer, maxRowVersion, servergData.Count));
+                SyncLogManager.Info(string.Format(SystemResource.LogSyncCountRecordFromServer, maxRowVersion, serverData.Count));
+                syncResult.Message?.AppendLine(string.Format(SystemResource.LogSyncCountRecordFromServer, maxRowVersion, serverData.Count));
 
-                if (servergData.Count > 0)
+                if (serverData.Count > 0)
                 {
-                    InsertOrUpdateObjects(servergData);
+                    InsertOrUpdateObjects(serverData);
                 }
 
             } while (hasData);
@@ -169,25 +169,25 @@ namespace Pill.POS.Sync.Logics.Services.Documents
         {
             List<bool> isSameDataList = new List<bool>();
 
-            var updateDocument = JsonConvert.DeserializeObject<DocumentInboundDelivery>(responseContent);
+            var documentFromApi = JsonConvert.DeserializeObject<DocumentInboundDelivery>(responseContent);
 
             // The comparison only happens when the server copy is signed. Every listed header
             // field must be equal for the document to count as already accepted.
-            if (updateDocument?.IsSigned == true)
+            if (documentFromApi?.IsSigned == true)
             {
                 isSameDataList.AddRange(new[]
                 {
-                    document.DocumentInboundDeliveryGuid == updateDocument.DocumentInboundDeliveryGuid,
-                    document.DocumentInnerNumber == updateDocument.DocumentInnerNumber,
-                    document.DocumentNumber == updateDocument.DocumentNumber,
-                    document.DocumentInboundDeliveryOrderNumber == updateDocument.DocumentInboundDeliveryOrderNumber,
-                    document.DocumentDate == updateDocument.DocumentDate,
-                    document.ConsignorSapCode == updateDocument.ConsignorSapCode,
-                    document.ConsigneeSapCode == updateDocument.ConsigneeSapCode,
-                    document.ContractNumber == updateDocument.ContractNumber,
-                    document.ContractDate == updateDocument.ContractDate,
-                    document.ItemsCount == updateDocument.ItemsCount,
-                    document.TotalSales == updateDocument.TotalSales
+                    document.DocumentInboundDeliveryGuid == documentFromApi.DocumentInboundDeliveryGuid,
+                    document.DocumentInnerNumber == documentFromApi.DocumentInnerNumber,
+                    document.DocumentNumber == documentFromApi.DocumentNumber,
+                    document.DocumentInboundDeliveryOrderNumber == documentFromApi.DocumentInboundDeliveryOrderNumber,
+                    document.DocumentDate == documentFromApi.DocumentDate,
+                    document.ConsignorSapCode == documentFromApi.ConsignorSapCode,
+                    document.ConsigneeSapCode == documentFromApi.ConsigneeSapCode,
+                    document.ContractNumber == documentFromApi.ContractNumber,
+                    document.ContractDate == documentFromApi.ContractDate,
+                    document.ItemsCount == documentFromApi.ItemsCount,
+                    document.TotalSales == documentFromApi.TotalSales
                 });
 
                 // The copies count as the same only when no comparison came out false.
@@ -233,16 +233,16 @@ namespace Pill.POS.Sync.Logics.Services.Documents
                         throw new Exception(SystemResource.WrongConfiguration);
                     }
 
-                    DocumentInboundDelivery serverDocument = connection.Query<DocumentInboundDelivery>(QueryResource.QueryProjectGetDocumentInboundDeliveryByDocumentGuidAndRowVersion, new { DocumentGuid = document.DocumentInboundDeliveryGuid }).FirstOrDefault();
+                    DocumentInboundDelivery localDocument = connection.Query<DocumentInboundDelivery>(QueryResource.QueryProjectGetDocumentInboundDeliveryByDocumentGuidAndRowVersion, new { DocumentGuid = document.DocumentInboundDeliveryGuid }).FirstOrDefault();
 
                     // A document already signed locally is never overwritten. Only its row version
                     // is moved forward, so the next pull does not fetch the same version again,
                     // and the sync is marked as failed.
-                    if (serverDocument != null && serverDocument.IsSigned == true)
+                    if (localDocument != null && localDocument.IsSigned == true)
                     {
                         connection.Execute(QueryResource.QueryProejectUpdateDocumentInboundDeliverySetRowVersionValueById, new { Id = document.RowVersionValue, DocumentGuid = document.DocumentInboundDeliveryGuid });
                         syncResult.IsSuccess = false;
-                        syncResult.Message?.AppendLine(ErrorResource.TryToUpdateSignedDocument + JsonConvert.SerializeObject(serverDocument));
+                        syncResult.Message?.AppendLine(ErrorResource.TryToUpdateSignedDocument + JsonConvert.SerializeObject(localDocument));
                     }
                     else
                     {

@@ -160,29 +160,29 @@ namespace Pill.POS.Sync.Logics.Services.Documents
             // Assumes the 400 body is a serialized order. If the body does not match that shape,
             // deserializing may throw, and the exception is caught by Syncronize; an empty body
             // gives null, which counts as not signed.
-            DocumentReturnToSupplierOrder requestsRoot = JsonConvert.DeserializeObject<DocumentReturnToSupplierOrder>(responseContent);
+            DocumentReturnToSupplierOrder documentFromApi = JsonConvert.DeserializeObject<DocumentReturnToSupplierOrder>(responseContent);
 
-            if (requestsRoot?.IsSigned == true)
+            if (documentFromApi?.IsSigned == true)
             {
                 comparisonResult.AddRange(new bool[]
                 {
-                    document.DocumentReturnToSupplierOrderGuid == requestsRoot.DocumentReturnToSupplierOrderGuid,
-                    document.CashierName == requestsRoot.CashierName,
-                    document.PosStoreFromGuid == requestsRoot.PosStoreFromGuid,
-                    document.ShopSapCode == requestsRoot.ShopSapCode,
-                    document.SupplierSapCode == requestsRoot.SupplierSapCode,
-                    document.TotalCost == requestsRoot.TotalCost,
-                    document.DocumentNumber == requestsRoot.DocumentNumber,
-                    document.DocumentDate == requestsRoot.DocumentDate,
-                    document.ItemsCount == requestsRoot.ItemsCount,
-                    document.TotalSales == requestsRoot.TotalSales
+                    document.DocumentReturnToSupplierOrderGuid == documentFromApi.DocumentReturnToSupplierOrderGuid,
+                    document.CashierName == documentFromApi.CashierName,
+                    document.PosStoreFromGuid == documentFromApi.PosStoreFromGuid,
+                    document.ShopSapCode == documentFromApi.ShopSapCode,
+                    document.SupplierSapCode == documentFromApi.SupplierSapCode,
+                    document.TotalCost == documentFromApi.TotalCost,
+                    document.DocumentNumber == documentFromApi.DocumentNumber,
+                    document.DocumentDate == documentFromApi.DocumentDate,
+                    document.ItemsCount == documentFromApi.ItemsCount,
+                    document.TotalSales == documentFromApi.TotalSales
                 });
 
                 // Passes only when every comparison is true. A single mismatch leaves the row
                 // pending.
                 if (!comparisonResult.Any(s => !s))
                 {
-                    // The local document is written, not requestsRoot. Because every compared
+                    // The local document is written, not documentFromApi. Because every compared
                     // total is equal, this writes the values the server already holds.
                     UpdateDocumentAndLineItems(document);
                 }

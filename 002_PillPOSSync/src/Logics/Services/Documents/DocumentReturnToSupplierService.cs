@@ -155,21 +155,21 @@ namespace Pill.POS.Sync.Logics.Services.Documents
             List<bool> comparisonResult = new List<bool>();
             // Assumes the 400 body deserializes as a DocumentReturnToSupplier. A different error
             // body can throw here, and that exception is caught by Syncronize.
-            DocumentReturnToSupplier requestsRoot = JsonConvert.DeserializeObject<DocumentReturnToSupplier>(responseContent);
+            DocumentReturnToSupplier documentFromApi = JsonConvert.DeserializeObject<DocumentReturnToSupplier>(responseContent);
 
-            if (requestsRoot.IsSigned == true)
+            if (documentFromApi.IsSigned == true)
             {
                 comparisonResult.AddRange(new bool[]
                 {
-                    document.DocumentReturnToSupplierGuid == requestsRoot.DocumentReturnToSupplierGuid,
+                    document.DocumentReturnToSupplierGuid == documentFromApi.DocumentReturnToSupplierGuid,
                     document.DocumentInboundDeliveryOrderNumber ==
-                    requestsRoot.DocumentInboundDeliveryOrderNumber,
+                    documentFromApi.DocumentInboundDeliveryOrderNumber,
                     document.DocumentReturnToSupplierOrderNumber ==
-                    requestsRoot.DocumentReturnToSupplierOrderNumber,
-                    document.DocumentNumber == requestsRoot.DocumentNumber,
-                    document.DocumentDate == requestsRoot.DocumentDate,
-                    document.ItemsCount == requestsRoot.ItemsCount,
-                    document.TotalSales == requestsRoot.TotalSales
+                    documentFromApi.DocumentReturnToSupplierOrderNumber,
+                    document.DocumentNumber == documentFromApi.DocumentNumber,
+                    document.DocumentDate == documentFromApi.DocumentDate,
+                    document.ItemsCount == documentFromApi.ItemsCount,
+                    document.TotalSales == documentFromApi.TotalSales
                 });
 
                 // Passes only when no comparison is false.

@@ -70,22 +70,22 @@ namespace Pill.POS.Sync.Logics.Services.Documents
                     syncResult.Message?.AppendLine($"Выгружается смена ОФД №{document.Number}");
                     // Blocking on .Result keeps the posts strictly in order; the next row is read
                     // only after this one is settled.
-                    var responсe = httpClient.PostAsJsonAsync("signoutofd", document).Result;
-                    var content = responсe.Content.ReadAsStringAsync();
+                    var response = httpClient.PostAsJsonAsync("signoutofd", document).Result;
+                    var content = response.Content.ReadAsStringAsync();
 
-                    if (!responсe.IsSuccessStatusCode)
+                    if (!response.IsSuccessStatusCode)
                     {
-                        if (responсe.StatusCode == HttpStatusCode.BadRequest || responсe.StatusCode == HttpStatusCode.InternalServerError)
+                        if (response.StatusCode == HttpStatusCode.BadRequest || response.StatusCode == HttpStatusCode.InternalServerError)
                         {
                             syncResult.IsSuccess = false;
-                            syncResult.Message?.AppendLine("Ошибка при выгрузке данных. Код ошибки: " + string.Format("{0}", responсe.StatusCode) + ". Описание: " + content.Result);
-                            SyncLogManager.Error("Ошибка при выгрузке данных. Код ошибки: " + string.Format("{0}", responсe.StatusCode) + ". Описание: " + content.Result);
+                            syncResult.Message?.AppendLine("Ошибка при выгрузке данных. Код ошибки: " + string.Format("{0}", response.StatusCode) + ". Описание: " + content.Result);
+                            SyncLogManager.Error("Ошибка при выгрузке данных. Код ошибки: " + string.Format("{0}", response.StatusCode) + ". Описание: " + content.Result);
                         }
                         else
                         {
                             syncResult.IsSuccess = false;
-                            syncResult.Message?.AppendLine("Ошибка при выгрузке данных. Код ошибки: " + string.Format("{0}", responсe.StatusCode));
-                            SyncLogManager.Error("Ошибка при выгрузке данных. Код ошибки: " + string.Format("{0}", responсe.StatusCode));
+                            syncResult.Message?.AppendLine("Ошибка при выгрузке данных. Код ошибки: " + string.Format("{0}", response.StatusCode));
+                            SyncLogManager.Error("Ошибка при выгрузке данных. Код ошибки: " + string.Format("{0}", response.StatusCode));
                         }
 
                         // Throwing here ends the loop, so one rejected document stops every

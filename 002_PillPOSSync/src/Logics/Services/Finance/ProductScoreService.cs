@@ -80,16 +80,16 @@ namespace Pill.POS.Sync.Logics.Services.Finance
                     throw new Exception($"API Service: Product_Score , Hatalı Response: {apiResult.StatusCode} API Service: Product_Score, Hatalı Response: {apiResult.StatusCode} {Environment.NewLine}" + apiResult.Content.ReadAsStringAsync().Result);
                 }
 
-                var products = JsonConvert.DeserializeObject<List<ProductScore>>(apiResult.Content.ReadAsStringAsync().Result);
+                var productScores = JsonConvert.DeserializeObject<List<ProductScore>>(apiResult.Content.ReadAsStringAsync().Result);
                 // An empty list ends the loop. A null body ("null" JSON) would deserialize to null
                 // and throw here.
-                hasDocument = products.Count > 0;
-                SyncLogManager.Info($"API'den Ürünler Çekiliyor RowVersion {rowVersion} Data Count {products.Count}");
+                hasDocument = productScores.Count > 0;
+                SyncLogManager.Info($"API'den Ürünler Çekiliyor RowVersion {rowVersion} Data Count {productScores.Count}");
 
-                syncResult.Message?.AppendLine($"API'den Ürünler Çekiliyor RowVersion {rowVersion} Data Count {products.Count}");
-                if (products.Count > 0)
+                syncResult.Message?.AppendLine($"API'den Ürünler Çekiliyor RowVersion {rowVersion} Data Count {productScores.Count}");
+                if (productScores.Count > 0)
                 {
-                    InsertOrUpdateObjects(products);
+                    InsertOrUpdateObjects(productScores);
                 }
             } while (hasDocument);
 
@@ -103,8 +103,7 @@ namespace Pill.POS.Sync.Logics.Services.Finance
         {
             using (SqlConnection connection = new SqlConnection(DatabaseConnectionManager.GetConnectionString()))
             {
-                var rowVersion = connection.QueryFirstOrDefault<long>("SELECT ISNULL(MAX(RowVersion),0) FROM Product_Score");
-                return rowVersion;
+                return connection.QueryFirstOrDefault<long>("SELECT ISNULL(MAX(RowVersion),0) FROM Product_Score");
             }
         }
 
@@ -115,10 +114,10 @@ namespace Pill.POS.Sync.Logics.Services.Finance
         /// </summary>
         protected override void InsertOrUpdateObjects(IEnumerable<ProductScore> objects)
         {
-            foreach (var customer in objects)
+            foreach (var productScore in objects)
             {
-                InternalInsertOrUpdateDocumentHeader(customer);
-                UpdateDocumentIfSuccess(customer);
+                InternalInsertOrUpdateDocumentHeader(productScore);
+                UpdateDocumentIfSuccess(productScore);
             }
         }
 

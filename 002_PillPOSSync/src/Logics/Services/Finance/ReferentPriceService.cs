@@ -88,16 +88,15 @@ namespace Pill.POS.Sync.Logics.Services.Finance
         {
             using (SqlConnection connection = new SqlConnection(DatabaseConnectionManager.GetConnectionString()))
             {
-                var rowVersion = connection.QueryFirstOrDefault<long>("SELECT ISNULL(MAX(row_version),0) FROM Referent_Price");
-                return rowVersion;
+                return connection.QueryFirstOrDefault<long>("SELECT ISNULL(MAX(row_version),0) FROM Referent_Price");
             }
         }
 
         protected override void InsertOrUpdateObjects(IEnumerable<ReferentPrice> objects)
         {
-            foreach (var referentPricses in objects)
+            foreach (var referentPrice in objects)
             {
-                InternalInsertOrUpdateDocumentHeader(referentPricses);
+                InternalInsertOrUpdateDocumentHeader(referentPrice);
             }
         }
 

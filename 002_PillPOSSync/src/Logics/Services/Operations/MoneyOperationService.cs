@@ -53,18 +53,18 @@ namespace Pill.POS.Sync.Logics.Services.Operations
                 // Only records the local procedure reports as waiting are sent; a record drops out
                 // once MoneyOperation_IsSyncUpdate has marked it.
                 IEnumerable<MoneyOperation> allMoneyOperationData = sqlConnection.Query<Model.Operations.MoneyOperation>("GetWaitingMoneyOperation");
-                List<MoneyOperation> MoneyOperations = allMoneyOperationData.ToList();
+                List<MoneyOperation> moneyOperations = allMoneyOperationData.ToList();
 
-                syncResult.Message?.AppendLine($"Execute MoneyOperationService_Post : {MoneyOperations.Count}");
+                syncResult.Message?.AppendLine($"Execute MoneyOperationService_Post : {moneyOperations.Count}");
 
                 var httpClient = HttpConnectionHelper.GetHttpClient();
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Token);
 
-                foreach (Model.Operations.MoneyOperation MoneyOperation in MoneyOperations)
+                foreach (Model.Operations.MoneyOperation moneyOperation in moneyOperations)
                 {
                     // Records are posted one by one, in the order the query returns them.
-                    var httpResponseMessage = httpClient.PostAsJsonAsync("MoneyOperation/Create", MoneyOperation).Result;
-                    var resultt = httpResponseMessage.Content.ReadAsStringAsync();
+                    var httpResponseMessage = httpClient.PostAsJsonAsync("MoneyOperation/Create", moneyOperation).Result;
+                    var responseContent = httpResponseMessage.Content.ReadAsStringAsync();
                     if (!httpResponseMessage.IsSuccessStatusCode)
                     {
                         // For bad-request and server-error responses the body is logged as well;
@@ -72,8 +72,8 @@ namespace Pill.POS.Sync.Logics.Services.Operations
                         if(httpResponseMessage.StatusCode == System.Net.HttpStatusCode.BadRequest || httpResponseMessage.StatusCode == System.Net.HttpStatusCode.InternalServerError)
                         {
                             syncResult.IsSuccess = false;
-                            syncResult.Message?.AppendLine($"Http Error: " + string.Format("{0}", httpResponseMessage.StatusCode) + $" Message: {resultt.Result}");
-                            SyncLogManager.Error($"Http Error: " + string.Format("{0}", httpResponseMessage.StatusCode) + $" Message: {resultt.Result}");
+                            syncResult.Message?.AppendLine($"Http Error: " + string.Format("{0}", httpResponseMessage.StatusCode) + $" Message: {responseContent.Result}");
+                            SyncLogManager.Error($"Http Error: " + string.Format("{0}", httpResponseMessage.StatusCode) + $" Message: {responseContent.Result}");
                         }
                         else
                         {
@@ -86,14 +86,14 @@ namespace Pill.POS.Sync.Logics.Services.Operations
                         // The first failed post stops the whole upload, and the remaining records
                         // stay waiting for the next run. Records posted before it keep their sent
                         // mark.
-                        throw new Exception(resultt.Result);
+                        throw new Exception(responseContent.Result);
                     }
 
                     // Marked only after the server accepted the record. If this call fails after a
                     // successful post, the record stays waiting and is posted again next run.
-                    sqlConnection.Execute("MoneyOperation_IsSyncUpdate", MoneyOperation);
+                    sqlConnection.Execute("MoneyOperation_IsSyncUpdate", moneyOperation);
 
-                    syncResult.Message?.AppendLine("MoneyOperation: " + MoneyOperation.CashierName + " --> " + string.Format("Cash : {0}, MoneyOperationValue : {1}", MoneyOperation.CashNumber, MoneyOperation.Amount));
+                    syncResult.Message?.AppendLine("MoneyOperation: " + moneyOperation.CashierName + " --> " + string.Format("Cash : {0}, MoneyOperationValue : {1}", moneyOperation.CashNumber, moneyOperation.Amount));
                 }
                 // IsSuccess is never set to true here; on success it keeps whatever value it
                 // already had.

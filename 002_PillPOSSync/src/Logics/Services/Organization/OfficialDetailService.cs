@@ -48,7 +48,7 @@ namespace Pill.POS.Sync.Logics.Services.Organization
 
         protected override SyncResult InternalGet()
         {
-            bool isSuccess;
+            bool hasMore;
             do
             {
                 // Read again on every pass so the next request starts after the rows just saved;
@@ -70,7 +70,7 @@ namespace Pill.POS.Sync.Logics.Services.Organization
                 List<OfficialDetail> OfficialDetails = JsonConvert.DeserializeObject<List<OfficialDetail>>(httpResponseMessage.Content.ReadAsStringAsync().Result);
                 // The loop stops only on an empty batch, so a full sync always ends with one extra
                 // request that returns nothing.
-                isSuccess = OfficialDetails.Count > 0;
+                hasMore = OfficialDetails.Count > 0;
 
                 SyncLogManager.Info(string.Format("RowVersion: {0} - Count: {1}", rowVersion, OfficialDetails.Count));
                 syncResult.Message?.AppendLine(string.Format("RowVersion: {0} - Count: {1}", rowVersion, OfficialDetails.Count));
@@ -84,7 +84,7 @@ namespace Pill.POS.Sync.Logics.Services.Organization
                 // Set after each batch, so a run that ends normally reports success even when the
                 // first batch was empty.
                 syncResult.IsSuccess = true;
-            } while (isSuccess);
+            } while (hasMore);
 
             return syncResult;
         }

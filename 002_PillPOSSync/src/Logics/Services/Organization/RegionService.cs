@@ -47,7 +47,7 @@ namespace Pill.POS.Sync.Logics.Services.Organization
 
         protected override SyncResult InternalGet()
         {
-            bool isSuccess;
+            bool hasMore;
             do
             {
                 // Re-read each pass; the next request depends on the saved rows having raised this
@@ -68,7 +68,7 @@ namespace Pill.POS.Sync.Logics.Services.Organization
                 List<Region> Regions = JsonConvert.DeserializeObject<List<Region>>(httpResponseMessage.Content.ReadAsStringAsync().Result);
                 // Only an empty batch ends the loop, so every run finishes with one request that
                 // returns no regions.
-                isSuccess = Regions.Count > 0;
+                hasMore = Regions.Count > 0;
 
                 SyncLogManager.Info(string.Format("RowVersion: {0} - Count: {1}", rowVersion, Regions.Count));
                 syncResult.Message?.AppendLine(string.Format("RowVersion: {0} - Count: {1}", rowVersion, Regions.Count));
@@ -80,7 +80,7 @@ namespace Pill.POS.Sync.Logics.Services.Organization
                 }
 
                 syncResult.IsSuccess = true;
-            } while (isSuccess);
+            } while (hasMore);
 
             return syncResult;
         }

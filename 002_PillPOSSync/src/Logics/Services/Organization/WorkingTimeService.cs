@@ -46,7 +46,7 @@ namespace Pill.POS.Sync.Logics.Services.Organization
 
         protected override SyncResult InternalGet()
         {
-            bool isSuccess;
+            bool hasMore;
             do
             {
                 // Taken fresh each pass, so progress depends on the saved rows raising the stored
@@ -67,7 +67,7 @@ namespace Pill.POS.Sync.Logics.Services.Organization
                 List<Model.Organization.WorkingTime> WorkingTimes = JsonConvert.DeserializeObject<List<Model.Organization.WorkingTime>>(httpResponseMessage.Content.ReadAsStringAsync().Result);
                 // The loop ends only when a batch comes back empty, so one final request always
                 // returns nothing.
-                isSuccess = WorkingTimes.Count > 0;
+                hasMore = WorkingTimes.Count > 0;
 
                 SyncLogManager.Info(string.Format("RowVersion: {0} - Count: {1}", rowVersion, WorkingTimes.Count));
                 syncResult.Message?.AppendLine(string.Format("RowVersion: {0} - Count: {1}", rowVersion, WorkingTimes.Count));
@@ -79,7 +79,7 @@ namespace Pill.POS.Sync.Logics.Services.Organization
                 }
 
                 syncResult.IsSuccess = true;
-            } while (isSuccess);
+            } while (hasMore);
 
             return syncResult;
         }

@@ -49,11 +49,11 @@ namespace Pill.POS.Sync.Logics.Services.POS
             {
                 SyncLogManager.Info("AppMinimumRequirement senkronizasyonu başladı");
 
-                var maxId = GetMaxRowVersion();
-                // The server is asked for at most 1000 rows newer than maxId. The loop stops only
+                var maxRowVersion = GetMaxRowVersion();
+                // The server is asked for at most 1000 rows newer than maxRowVersion. The loop stops only
                 // when a page comes back empty, so a full sync always ends with one extra empty
                 // request.
-                var response = GetRequestToApi("getappminimumrequirement?rowVersionValue=" + maxId.ToString() + "&count=1000");
+                var response = GetRequestToApi("getappminimumrequirement?rowVersionValue=" + maxRowVersion.ToString() + "&count=1000");
 
                 if (!response.IsSuccessStatusCode)
                 {
@@ -70,9 +70,9 @@ namespace Pill.POS.Sync.Logics.Services.POS
                 var objectResult = JsonConvert.DeserializeObject<List<AppMinimumRequirement>>(response.Content.ReadAsStringAsync().Result);
                 hasData = objectResult.Count > 0;
 
-                SyncLogManager.Info($"Verilen maxversion:{maxId} - {objectResult.Count} kayit getirildi...");
+                SyncLogManager.Info($"Verilen maxversion:{maxRowVersion} - {objectResult.Count} kayit getirildi...");
 
-                syncResult.Message?.AppendLine($"Verilen maxversion:{maxId} - {objectResult.Count} kayıt getirildi.");
+                syncResult.Message?.AppendLine($"Verilen maxversion:{maxRowVersion} - {objectResult.Count} kayıt getirildi.");
 
                 if (objectResult.Count > 0)
                     InsertOrUpdateObjects(objectResult);

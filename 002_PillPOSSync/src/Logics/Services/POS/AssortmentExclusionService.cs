@@ -138,8 +138,8 @@ namespace Pill.POS.Sync.Logics.Services.POS
             {
                 // Re-read every pass, so the next request depends on the saved rows raising the
                 // local max version. Otherwise the same rows are fetched again.
-                var maxId = GetMaxRowVersion();
-                var response = GetRequestToApi($"GetAssortmentExclusion?rowVersionValue={maxId}");
+                var maxRowVersion = GetMaxRowVersion();
+                var response = GetRequestToApi($"GetAssortmentExclusion?rowVersionValue={maxRowVersion}");
 
                 if (!response.IsSuccessStatusCode)
                 {
@@ -152,8 +152,8 @@ namespace Pill.POS.Sync.Logics.Services.POS
 
                 hasData = objectResult.Count > 0;
 
-                SyncLogManager.Info($"AssortmentExclusion - Verilen Maksimum Versiyon:{maxId} - Getirilen Kayıt:{objectResult.Count}");
-                syncResult.Message?.AppendLine($"AssortmentExclusion - Verilen Maksimum Versiyon:{maxId} - Getirilen Kayıt{objectResult.Count}...");
+                SyncLogManager.Info($"AssortmentExclusion - Verilen Maksimum Versiyon:{maxRowVersion} - Getirilen Kayıt:{objectResult.Count}");
+                syncResult.Message?.AppendLine($"AssortmentExclusion - Verilen Maksimum Versiyon:{maxRowVersion} - Getirilen Kayıt{objectResult.Count}...");
 
                 if (objectResult.Count > 0)
                     InsertOrUpdateObjects(objectResult);

@@ -52,26 +52,26 @@ namespace Pill.POS.Sync.Logics.Services.POS
 
             try
             {
-                var shop = new CredentialsService();
+                var credentialsService = new CredentialsService();
                 // Store code added to every record. It is null when no credentials are found, and
                 // the records are still sent.
-                var userName = shop.GetCredentials()?.SapCode;
+                var shopSapCode = credentialsService.GetCredentials()?.SapCode;
 
-                var enjoei = true;
+                var hasData = true;
                 
                 // Each round depends on the update below. A row leaves the procedure's result only
                 // once IsSynced is set, otherwise the same rows come back on the next round.
-                while (enjoei)
+                while (hasData)
                 {
                     var batchList = connection.Query<BatchOperation>("SpPOS_GetToBatchOperation")
                         .ToList();
 
                     batchList.ForEach(batch =>
                     {
-                        batch.ShopSapCode = userName;
+                        batch.ShopSapCode = shopSapCode;
                     });
                     
-                    enjoei = batchList.Any();
+                    hasData = batchList.Any();
 
                     SyncLogManager.Info($"BatchOperation to sync: {batchList.Count}");
                     syncResult.Message?.AppendLine(($"BatchOperation to sync: {batchList.Count}"));
@@ -91,7 +91,7 @@ namespace Pill.POS.Sync.Logics.Services.POS
                     // records the failure, and the rows stay unsent for the next run.
                     if (!result.IsSuccessStatusCode)
                     {
-                        enjoei = false;
+                        hasData = false;
                         if (result.StatusCode == System.Net.HttpStatusCode.BadRequest ||
                             result.StatusCode == System.Net.HttpStatusCode.InternalServerError)
                         {

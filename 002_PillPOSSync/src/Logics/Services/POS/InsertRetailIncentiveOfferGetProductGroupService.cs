@@ -23,7 +23,7 @@ namespace Pill.POS.Sync.Logics.Services.POS
                 // If this save throws, the products below are not attempted; the catch rewraps the
                 // error with the "##Failed Get To Local Database" prefix.
                 InternalExecuteObject(item);
-                InternalInsertOrUpdateOfferBuyProductGroupProduct(item.RetailIncentiveOfferGetProductGroupProductList);
+                InternalInsertOrUpdateOfferGetProductGroupProduct(item.RetailIncentiveOfferGetProductGroupProductList);
             }
             catch (Exception x)
             {
@@ -47,7 +47,7 @@ namespace Pill.POS.Sync.Logics.Services.POS
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void InternalInsertOrUpdateOfferBuyProductGroupProduct(List<RetailIncentiveOfferGetProductGroupProduct> objects)
+        private void InternalInsertOrUpdateOfferGetProductGroupProduct(List<RetailIncentiveOfferGetProductGroupProduct> objects)
         {
             // One product service instance is reused for every product in the list.
             IBaseRetailIncentiveService<RetailIncentiveOfferGetProductGroupProduct> productGroupProductService = new InsertRetailIncentiveOfferGetProductGroupProductService();

@@ -79,16 +79,16 @@ namespace Pill.POS.Sync.Logics.Services.POS.HR
                     throw new Exception($"Error {response.StatusCode}]: " + error);
                 }
 
-                var item = JsonConvert.DeserializeObject<List<Models.Employee>>(response.Content.ReadAsStringAsync().Result);
+                var employees = JsonConvert.DeserializeObject<List<Models.Employee>>(response.Content.ReadAsStringAsync().Result);
 
                 // A null body throws NullReferenceException on Count, which the catch in
                 // Syncronize reports. An empty list ends the loop.
-                hasIItem = item.Count > 0;
+                hasIItem = employees.Count > 0;
 
-                SyncLogManager.Info($"Succeed Get Data From Server RowVersion '{maxRowversion}', items count: {item.Count}.");
-                syncResult.Message?.AppendLine($"Get {maxRowversion} form items count: {item.Count} Success!");
+                SyncLogManager.Info($"Succeed Get Data From Server RowVersion '{maxRowversion}', items count: {employees.Count}.");
+                syncResult.Message?.AppendLine($"Get {maxRowversion} form items count: {employees.Count} Success!");
 
-                if (item.Count > 0) InsertOrUpdateObjects(item);
+                if (employees.Count > 0) InsertOrUpdateObjects(employees);
                 syncResult.IsSuccess = true;
             } while (hasIItem);
 
