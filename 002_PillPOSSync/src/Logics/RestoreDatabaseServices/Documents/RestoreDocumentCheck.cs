@@ -124,11 +124,11 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Documents
             SyncLogManager.Info(LanguageHelper.GetDictionaryTranslate(354500));
             _syncResult.Message?.AppendLine(LanguageHelper.GetDictionaryTranslate(354500));
 
-            using (var n_sqlconnection = new SqlConnection(DatabaseConnectionManager.GetConnectionString()))
+            using (var connection = new SqlConnection(DatabaseConnectionManager.GetConnectionString()))
             {
-                var n_query = LanguageHelper.GetDictionaryTranslate(354608);
+                var query = LanguageHelper.GetDictionaryTranslate(354608);
 
-                n_sqlconnection.Execute(n_query, objects);
+                connection.Execute(query, objects);
             }
         }
 
@@ -141,22 +141,22 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Documents
             {
                 documentChecks.ForEach(check =>
                 {
-                    check.DocumentCheckLineItemList?.ForEach(lineItems =>
+                    check.DocumentCheckLineItemList?.ForEach(lineItem =>
                     {
-                        if (lineItems.Discount != null)
+                        if (lineItem.Discount != null)
                         {
                             // A discount without its own key takes the key of its line item, so a
                             // saved discount always has a non-empty key.
-                            if (lineItems.Discount.DocumentCheckLineItemDiscountGuid == Guid.Empty)
+                            if (lineItem.Discount.DocumentCheckLineItemDiscountGuid == Guid.Empty)
                             {
-                                lineItems.Discount.DocumentCheckLineItemDiscountGuid = lineItems.DocumentCheckLineItemGuid;
+                                lineItem.Discount.DocumentCheckLineItemDiscountGuid = lineItem.DocumentCheckLineItemGuid;
                             }
 
-                            connection.Execute(LanguageHelper.GetDictionaryTranslate(472776), lineItems.Discount);
+                            connection.Execute(LanguageHelper.GetDictionaryTranslate(472776), lineItem.Discount);
 
                             // Copies the discount key back onto the line item so the row written
                             // by InsertLineItems refers to this discount.
-                            lineItems.DocumentCheckLineItemDiscountGuid = lineItems.Discount.DocumentCheckLineItemDiscountGuid;
+                            lineItem.DocumentCheckLineItemDiscountGuid = lineItem.Discount.DocumentCheckLineItemDiscountGuid;
                         }
                     });
                 });

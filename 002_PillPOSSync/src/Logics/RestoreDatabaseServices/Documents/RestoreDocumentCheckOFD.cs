@@ -109,7 +109,7 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Documents
             _syncResult.Message?.AppendLine($"شروع ورج رکوردهای جدول : CheckOFD");
             using (var connection = new SqlConnection(DatabaseConnectionManager.GetConnectionString()))
             {
-                foreach (var documentReturnToSupplierOrder in objects)
+                foreach (var documentCheckOFD in objects)
                 {
                     connection.Execute(
                         @"UPDATE [dbo].[CheckOFD]
@@ -127,7 +127,7 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Documents
                         INSERT INTO [dbo].[CheckOFD] ([CheckOFDGuid],[BillStamp],[PaymentType],[OFD],[Tin],[PosIdenure],[GcRecord])
                       VALUES(@CheckOFDGuid,@BillStamp,@PaymentType,@OFD,@Tin,@PosIdenure,@GcRecord)
                     END
-                    ", documentReturnToSupplierOrder);
+                    ", documentCheckOFD);
                 }
             }
         }

@@ -140,12 +140,12 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Documents
                         item.ProductUnitInfoGuid = null;
 
 
-                    bool b = connection.Query<bool>("Select IsVatIncluded From Products WHERE ProductGuid = @ProductGuid", item).FirstOrDefault();
+                    bool isVatIncluded = connection.Query<bool>("Select IsVatIncluded From Products WHERE ProductGuid = @ProductGuid", item).FirstOrDefault();
 
                     // Prices that already include VAT are copied unchanged. Otherwise the branch
                     // margin is applied: with defaultCharge 18, a PriceSales of 100 gives 118. A
                     // product with no matching row reads as false and gets the margin.
-                    if (b)
+                    if (isVatIncluded)
                         item.PriceSalesRetail = item.PriceSales * 1;
                     else
                         item.PriceSalesRetail = item.PriceSales * ((defaultCharge / 100) + 1);

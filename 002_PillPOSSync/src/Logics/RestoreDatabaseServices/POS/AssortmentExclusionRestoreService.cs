@@ -35,21 +35,21 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.POS
 
         public override SyncResult GetAndInsertObjects()
         {
-            bool response;
+            bool hasItems;
 
             do
             {
                 var maxValue = GetMaxValue();
-                var tokenResponse = GetObjectsFromApi($"AssortmentExclusions/GetSinceRowVersion?sinceRowVersionNumber={maxValue}");
-                if (!tokenResponse.IsSuccessStatusCode)
+                var response = GetObjectsFromApi($"AssortmentExclusions/GetSinceRowVersion?sinceRowVersionNumber={maxValue}");
+                if (!response.IsSuccessStatusCode)
                 {
                     _syncResult.IsSuccess = false;
-                    _syncResult.Message?.AppendLine($"API Hatası : {tokenResponse.StatusCode} : Hata" + Environment.NewLine + tokenResponse.Content.ReadAsStringAsync().Result);
-                    throw new Exception($"API Hatası : {tokenResponse.StatusCode} : Hata" + Environment.NewLine + tokenResponse.Content.ReadAsStringAsync().Result);
+                    _syncResult.Message?.AppendLine($"API Hatası : {response.StatusCode} : Hata" + Environment.NewLine + response.Content.ReadAsStringAsync().Result);
+                    throw new Exception($"API Hatası : {response.StatusCode} : Hata" + Environment.NewLine + response.Content.ReadAsStringAsync().Result);
                 }
 
-                var assortmentExclusions = JsonConvert.DeserializeObject<List<AssortmentExclusion>>(tokenResponse.Content.ReadAsStringAsync().Result);
-                response = assortmentExclusions.Count > 0;
+                var assortmentExclusions = JsonConvert.DeserializeObject<List<AssortmentExclusion>>(response.Content.ReadAsStringAsync().Result);
+                hasItems = assortmentExclusions.Count > 0;
                 SyncLogManager.Info($"AssortmentExclusion - Revizyon : {maxValue} | Kayıt Sayısı : {assortmentExclusions.Count}");
                 _syncResult.Message?.AppendLine($"AssortmentExclusion - Revizyon : {maxValue} | Kayıt Sayısı : {assortmentExclusions.Count}");
 
@@ -57,7 +57,7 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.POS
                 {
                     InsertObjects(assortmentExclusions);
                 }
-            } while (response);
+            } while (hasItems);
 
             return _syncResult;
         }

@@ -36,20 +36,20 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.References
 
         public override SyncResult GetAndUpdateObjects()
         {
-            bool response;
+            bool hasItems;
             long maxValue = 0;
             do
             {
-                var tokenResponse = GetObjectsFromApi($"Products/GetSinceRowVersion?sinceRowVersionNumber={maxValue}");
-                if (!tokenResponse.IsSuccessStatusCode)
+                var response = GetObjectsFromApi($"Products/GetSinceRowVersion?sinceRowVersionNumber={maxValue}");
+                if (!response.IsSuccessStatusCode)
                 {
                     _syncResult.IsSuccess = false;
-                    _syncResult.Message?.AppendLine($"HttpStatusCode : {tokenResponse.StatusCode} : Hata" + Environment.NewLine + tokenResponse.Content.ReadAsStringAsync().Result);
-                    throw new Exception($"HttpStatusCode : {tokenResponse.StatusCode} : Hata" + Environment.NewLine + tokenResponse.Content.ReadAsStringAsync().Result);
+                    _syncResult.Message?.AppendLine($"HttpStatusCode : {response.StatusCode} : Hata" + Environment.NewLine + response.Content.ReadAsStringAsync().Result);
+                    throw new Exception($"HttpStatusCode : {response.StatusCode} : Hata" + Environment.NewLine + response.Content.ReadAsStringAsync().Result);
                 }
-                var products = JsonConvert.DeserializeObject<List<Product>>(tokenResponse.Content.ReadAsStringAsync().Result);
-                response = products.Count > 0;
-                if (!response)
+                var products = JsonConvert.DeserializeObject<List<Product>>(response.Content.ReadAsStringAsync().Result);
+                hasItems = products.Count > 0;
+                if (!hasItems)
                 {
                     return _syncResult;
                 }
@@ -59,7 +59,7 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.References
                 {
                     UpdateObjects(products);
                 }
-            } while (response);
+            } while (hasItems);
 
             return _syncResult;
         }
