@@ -69,9 +69,9 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Documents
                 // An empty list is the only stop condition; a null body deserializes to null and
                 // throws here.
                 shouldFurtherProcess = documentList.Count > 0;
-                SyncLogManager.Info($"{"DocumentStorageMovement"}-> {lastMaxId}" + $" - Total-> {documentList.Count}");
+                SyncLogManager.Info($"DocumentStorageMovement-> {lastMaxId}" + $" - Total-> {documentList.Count}");
                 this._syncResult.Message
-                     ?.AppendLine($"{"DocumentStorageMovement"}-> {lastMaxId}" + $" - Total-> {documentList.Count}");
+                     ?.AppendLine($"DocumentStorageMovement-> {lastMaxId}" + $" - Total-> {documentList.Count}");
                 if (documentList.Count > 0)
                 {
                     InsertObjects(documentList);

@@ -66,9 +66,9 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Documents
                 // An empty list is the only stop condition; a null body deserializes to null and
                 // throws here.
                 shouldFurtherProcess = documentList.Count > 0;
-                SyncLogManager.Info($"{"DocumentWriteOff"}-> {lastMaxId}" + $" - Total-> {documentList.Count}");
+                SyncLogManager.Info($"DocumentWriteOff-> {lastMaxId}" + $" - Total-> {documentList.Count}");
                 this._syncResult.Message
-                     ?.AppendLine($"{"DocumentWriteOff"}-> {lastMaxId}" + $" - Total-> {documentList.Count}");
+                     ?.AppendLine($"DocumentWriteOff-> {lastMaxId}" + $" - Total-> {documentList.Count}");
                 if (documentList.Count > 0)
                 {
                     InsertObjects(documentList);

@@ -123,7 +123,7 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Finance
             SyncLogManager.Info($@"{objects.ToList().Count()} məhsul (satış qiymətləri) uğurla yeniləndi");
             // The whole batch is serialised into the message, so the message grows with every
             // batch.
-            _syncResult.Message?.AppendLine(JsonConvert.SerializeObject(objects) + string.Empty);
+            _syncResult.Message?.AppendLine(JsonConvert.SerializeObject(objects));
         }
 
         private void InternalExecute(ProductPriceSales productPriceSales)

@@ -109,7 +109,7 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.Finance
             }
 
             SyncLogManager.Info($@"{objects.ToList().Count()} məhsullar (qiymətləmə) uğurla yeniləndi");
-            _syncResult.Message?.AppendLine(JsonConvert.SerializeObject(objects) + string.Empty);
+            _syncResult.Message?.AppendLine(JsonConvert.SerializeObject(objects));
         }
 
         private void InternalExecute(ProductPricing productPricing)

@@ -136,7 +136,7 @@ namespace Pill.POS.Sync.Logics.RestoreDatabaseServices.POS
                         // Only the first failing row is reported, by RowVersionValue and SapCode,
                         // and the rest of the page is skipped.
                         throw new Exception(string.Format("Hata! RowVersionValue: {0}, SapCode: {1}", item.RowVersionValue, item.SapCode)
-                            + Environment.NewLine + "Error Exception : " + ExceptionHelper.GetErrorMessage(ex)); ;
+                            + Environment.NewLine + "Error Exception : " + ExceptionHelper.GetErrorMessage(ex));
                     }
                 });
             }

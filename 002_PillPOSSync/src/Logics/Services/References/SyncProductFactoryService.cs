@@ -63,7 +63,7 @@ namespace Pill.POS.Sync.Logics.Services.References
                 // asks for everything.
                 long last = GetMaxRowVersion();
 
-                HttpResponseMessage response = GetRequestToApi($@"/Api/Definitions/ProductFactory?row_version={last.ToString()}{""}");
+                HttpResponseMessage response = GetRequestToApi($@"/Api/Definitions/ProductFactory?row_version={last.ToString()}");
 
                 // The exception leaves the loop at once and lands in the catch in Syncronize,
                 // which marks the result failed.

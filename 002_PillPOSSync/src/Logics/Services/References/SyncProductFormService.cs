@@ -63,7 +63,7 @@ namespace Pill.POS.Sync.Logics.Services.References
                 // from the start.
                 long last = GetMaxRowVersion();
 
-                HttpResponseMessage response = GetRequestToApi($@"/Api/Definitions/ProductForm?row_version={last.ToString()}{""}");
+                HttpResponseMessage response = GetRequestToApi($@"/Api/Definitions/ProductForm?row_version={last.ToString()}");
 
                 // Throwing here aborts the remaining batches. Syncronize catches it and returns
                 // the failed result.

@@ -62,7 +62,7 @@ namespace Pill.POS.Sync.Logics.Services.References
                 // An empty table gives 0, so the request covers all groups.
                 long last = GetMaxRowVersion();
 
-                HttpResponseMessage response = GetRequestToApi($@"/Api/Definitions/ProductGroup?row_version={last.ToString()}{""}");
+                HttpResponseMessage response = GetRequestToApi($@"/Api/Definitions/ProductGroup?row_version={last.ToString()}");
 
                 // A non-success status throws out of the loop. Syncronize turns it into a failed
                 // result.

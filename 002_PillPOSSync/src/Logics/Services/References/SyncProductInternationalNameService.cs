@@ -62,7 +62,7 @@ namespace Pill.POS.Sync.Logics.Services.References
                 // This is 0 when no names are stored yet, which requests the full list.
                 long last = GetMaxRowVersion();
 
-                HttpResponseMessage response = GetRequestToApi($@"/Api/Definitions/ProductInternationalName?row_version={last.ToString()}{""}");
+                HttpResponseMessage response = GetRequestToApi($@"/Api/Definitions/ProductInternationalName?row_version={last.ToString()}");
 
                 // The thrown exception skips all later batches and is handled by Syncronize.
                 if (!response.IsSuccessStatusCode)
