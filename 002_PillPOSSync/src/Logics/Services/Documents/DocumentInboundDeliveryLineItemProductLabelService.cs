@@ -123,7 +123,7 @@ namespace Pill.POS.Sync.Logics.Services.Documents
             {
                 // Inserts only records whose Guid is not yet present. Existing rows are never
                 // updated, and SyncTick is not among the inserted columns.
-                const string POS_EmployeeInsertOrUpdateSQL = @"
+                const string ProductLabelInsertSQL = @"
                 INSERT INTO [dbo].[DocumentInboundDeliveryLineItemProductLabel]
                    ([DocumentInboundDeliveryLineItemProductLabelGuid]
                    ,[DocumentInboundDeliveryLineItemGuid]
@@ -142,7 +142,7 @@ namespace Pill.POS.Sync.Logics.Services.Documents
                 ";
 
                 // Passing a list makes Dapper run the statement once for each element.
-                connection.Execute(POS_EmployeeInsertOrUpdateSQL, productLabels);
+                connection.Execute(ProductLabelInsertSQL, productLabels);
             }
         }
 
